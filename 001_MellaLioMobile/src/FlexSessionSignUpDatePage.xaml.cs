@@ -1,0 +1,25 @@
+using CommunityToolkit.Maui.Core.Extensions;
+using MellaLio.Mobile.ApiServices;
+using MellaLio.Mobile.Models;
+using MellaLio.Mobile.Pages.Profile;
+using MellaLio.Mobile.Popups;
+using MellaLio.Mobile.PopUps;
+using MellaLio.Mobile.Utilities;
+
+namespace MellaLio.Mobile;
+
+[XamlFilePath("Pages\\Profile\\FlexSessionSignUpDatePage.xaml")]
+public partial class FlexSessionSignUpDatePage : BasePage
+{
+	/// <summary>
+	/// Receives its view model through the constructor, so the page must be created by the
+	/// container with the model registered.
+	/// </summary>
+	public FlexSessionSignUpDatePage(FlexSessionSignUpDatePageModel vm)
+	{
+		InitializeComponent();
+		// Set after InitializeComponent so XAML bindings resolve against the model once the
+		// elements exist.
+		BindingContext = vm;
+	}
+}

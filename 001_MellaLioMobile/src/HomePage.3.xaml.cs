@@ -1,0 +1,8 @@
+using Microsoft.Maui.Controls.Xaml;
+
+namespace MellaLio.Mobile;
+
+[XamlFilePath("Pages\\Home\\HomePage.xaml")]
+public partial class HomePage : BasePage
+{
+}

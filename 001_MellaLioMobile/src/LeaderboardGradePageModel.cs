@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Controls.UserDialogs.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Networking;
+using MellaLio.Mobile.Core;
+using MellaLio.Mobile.Core.Pages;
+using MellaLio.Mobile.Helpers;
+using MellaLio.Mobile.Models;
+using MellaLio.Mobile.Services;
+
+namespace MellaLio.Mobile
+{
+	/// <summary>
+	/// Leaderboard grade page model.
+	/// </summary>
+	public class LeaderboardGradePageModel : BasePageModel
+    {
+        private readonly IPersonService _personService;
+        private readonly IRegistrationService _registrationService;
+        /// <summary>
+        /// Builds the ranked list. Failure paths call it with no argument, so null means show the
+        /// empty state.
+        /// </summary>
+        private void DisplayLeaderboard(List<LeaderboardView> items = null)
+        {
+            if (items.IsNotNullOrEmpty())
+            {
+                // Ranks by points, highest first, numbered from 1. For example, points 40, 90 and
+                // 65 become 90 → 1, 65 → 2 and 40 → 3. The sort is stable, so equal points keep
+                // server order and get consecutive numbers, not a shared rank.
+                var leaderboardItems = items
+                    .OrderByDescending(x => x.Points)
+                    .Select((x, index) => new LeaderboardView()
+                    {
+                        DisplayName = $"Grade {x.DisplayName}",
+                        Points = x.Points,
+                        SequenceNumber = index + 1
+                    });
+                LeaderboardItems = new ObservableCollection<LeaderboardView>(leaderboardItems);
+                ShowLeaderboard = true;
+            }
+            else
+            {
+                ShowDefault = true;
+            }
+        }
+
+        /// <summary>
+        /// Pull-to-refresh entry point. When offline it shows a short toast and returns, so the
+        /// current list stays on screen and LoadData's popup is not reached.
+        /// </summary>
+        private async Task ForceLoadData()
+        {
+            if (Connectivity.NetworkAccess != NetworkAccess.Internet)
+            {
+                UserDialogs.Instance.ShowToast(new ToastConfig
+                {
+                    Message = "No Internet connection available",
+                    Duration = TimeSpan.FromSeconds(2),
+
+                });
+                return;
+            }
+            await LoadData();
+        }
+
+        private async Task LoadData()
+        {
+            // This check comes before the try, so the busy flag is never touched when offline.
+            if (Connectivity.NetworkAccess != NetworkAccess.Internet)
+            {
+                await CoreMethods.PushPopupPageModel<ErrorAlertPageModel>(ErrorMessages.NoInternet());
+                DisplayLeaderboard();
+                return;
+            }
+            try
+            {
+                // Set inside the try so the finally clears it even when the fetch or a popup
+                // throws.
+                CurrentPage.IsBusy = true;
+                var result = await _personService.GetRemoteGradeLeaderboard();
+                switch (result.Response)
+                {
+                    // This is the only branch that never calls DisplayLeaderboard. The page is
+                    // handed to the registration reset.
+                    case RemoteDataResultTypes.Unauthorized:
+                        await CoreMethods.PushPopupPageModel<ErrorAlertPageModel>(ErrorMessages.Unauthorized());
+                        await _registrationService.ResetSchoolRegistration(this);
+                        break;
+                    case RemoteDataResultTypes.AppUpdateRequired:
+                        await CoreMethods.PushPopupPageModel<ErrorAlertPageModel>(ErrorMessages.AppUpdateRequired());
+                        DisplayLeaderboard();
+                        break;
+                    case RemoteDataResultTypes.Error:
+                        await CoreMethods.PushPopupPageModel<ErrorAlertPageModel>(ErrorMessages.GeneralError());
+                        DisplayLeaderboard();
+                        break;
+                    // No data is not an error, so it shows the empty state without a popup.
+                    case RemoteDataResultTypes.NotFound:
+                        DisplayLeaderboard();
+                        break;
+                    // Any other result type is taken as success.
+                    default:
+                        DisplayLeaderboard(result.Items);
+                        break;
+                }
+            }
+            catch(Exception)
+            {
+                // Any exception from the fetch or the popups above ends up here.
+                await CoreMethods.PushPopupPageModel<ErrorAlertPageModel>(ErrorMessages.NotAvailable());
+                DisplayLeaderboard();
+            }
+            finally
+            {
+                CurrentPage.IsBusy = false;
+            }
+
+        }
+
+        public LeaderboardGradePageModel(IPersonService personService, IRegistrationService registrationService)
+        {
+            _personService = personService;
+            _registrationService = registrationService;
+            // IsRefreshing stays true until ForceLoadData finishes, including on the offline toast
+            // path.
+            RefreshCommand = new Command(async () =>
+            {
+                IsRefreshing = true;
+                await ForceLoadData();
+                IsRefreshing = false;
+            });
+        }
+
+		#region Properties
+
+		private bool _isRefreshing;
+		public bool IsRefreshing
+		{
+			get { return _isRefreshing; }
+			set
+			{
+				if (_isRefreshing == value)
+					return;
+				_isRefreshing = value;
+				NotifyPropertyChanged();
+			}
+		}
+
+        private ObservableCollection<LeaderboardView> _leaderboardItems;
+        public ObservableCollection<LeaderboardView> LeaderboardItems
+        {
+            get { return _leaderboardItems; }
+            set
+            {
+                // ObservableCollection does not override Equals, so this is a reference check.
+                // Every successful load assigns a new collection and therefore notifies.
+                if (Equals(_leaderboardItems, value))
+                    return;
+                _leaderboardItems = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        private bool _showLeaderboard;
+        public bool ShowLeaderboard
+        {
+            get { return _showLeaderboard; }
+            set
+            {
+                if (_showLeaderboard == value)
+                    return;
+                _showLeaderboard = value;
+                NotifyPropertyChanged();
+            }
+        }
+
+        private bool _showDefault;
+        public bool ShowDefault
+        {
+            get { return _showDefault; }
+            set
+            {
+                if (_showDefault == value)
+                    return;
+                _showDefault = value;
+                NotifyPropertyChanged();
+            }
+        }
+		#endregion
+
+		#region Lifecycle
+		/// <summary>
+		/// Called when view appears.
+		/// </summary>
+		public override async void ViewIsAppearing()
+        {
+            // Awaited before the base call, so base.ViewIsAppearing runs only after the load and
+            // any popups finish.
+            await LoadData();
+
+            base.ViewIsAppearing();
+        }
+
+		#endregion
+
+        private ICommand _refreshCommand;
+		public ICommand RefreshCommand
+		{
+			get { return _refreshCommand; }
+			set
+			{
+				if (Equals(_refreshCommand, value))
+					return;
+				_refreshCommand = value;
+				NotifyPropertyChanged();
+			}
+		}
+    }
+}

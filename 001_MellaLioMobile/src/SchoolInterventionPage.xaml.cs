@@ -1,0 +1,14 @@
+using MellaLio.Mobile.Pages.Menu;
+
+namespace MellaLio.Mobile;
+
+public partial class SchoolInterventionPage : BasePage
+{
+    public SchoolInterventionPage(SchoolInterventionPageModel vm)
+    {
+        InitializeComponent();
+
+        // Set after InitializeComponent so the XAML bindings resolve against vm.
+        BindingContext = vm;
+    }
+}
