@@ -1,3 +1,5 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using Microsoft.Maui.Controls.Internals;
 using PropertyChanged;
 using MellaLio.Mobile.Helpers;
 using MellaLio.Mobile.Services;
@@ -81,4 +83,6 @@ public class BasePageModel : ObservableObject, IBasePageModel
     }
 
     public IPageModelCoreMethods CoreMethods { get; set; }
+
+    protected void NotifyPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) => OnPropertyChanged(propertyName);
 }

@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using MellaLio.Mobile.Constants;
 using MellaLio.Mobile.Models;
 
 namespace MellaLio.Mobile;

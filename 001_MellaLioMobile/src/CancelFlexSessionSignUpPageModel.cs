@@ -50,9 +50,9 @@ public class CancelFlexSessionSignUpPageModel : BasePageModel
 
         await Task.Delay(300);
 
-        // Only ThisDateOnly gets the plain question. Every other option gets the
+        // Only SingleDate gets the plain question. Every other option gets the
         // all-upcoming-dates warning.
-        if(SignUp.SignUpOption == FlexSessionSignUpOption.ThisDateOnly)
+        if(SignUp.SignUpOption == Models.Enums.SignUpOptions.SingleDate)
         {
             Message = "Do you want to cancel this sign up?";
 

@@ -1,3 +1,5 @@
+using UXDivers.Mirimex;
+
 namespace MellaLio.Mobile;
 
 /// <summary>

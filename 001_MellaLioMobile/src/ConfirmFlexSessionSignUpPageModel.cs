@@ -3,12 +3,8 @@ using System.Windows.Input;
 
 using MellaLio.Mobile.Models;
 
-using MellaLio.Mobile.StaticServices.ApiServices;
 
-using MellaLio.Mobile.StaticServices.ApiServices.SettingsApiService;
 
-using MellaLio.Mobile.Models.User;
-using MellaLio.Mobile.PageModels;
 
 namespace MellaLio.Mobile;
 
@@ -89,8 +85,8 @@ public class ConfirmFlexSessionSignUpPageModel : BasePageModel
 
         await Task.Delay(300);
 
-        // Every option other than RequestCurrentDateOnly gets the all-upcoming-dates wording.
-        if (SignUp.SignUpOption == FlexSessionEditSignUpView.SignUpOptionType.RequestCurrentDateOnly)
+        // Every option other than SingleDate gets the all-upcoming-dates wording.
+        if (SignUp.SignUpOption == Models.Enums.SignUpOptions.SingleDate)
         {
             Message = "Are you sure you want to sign up?";
         }

@@ -1,14 +1,8 @@
 using CommunityToolkit.Maui.Core.Extensions;
-using MellaLio.Mobile.ApiServices;
 using MellaLio.Mobile.Models;
-using MellaLio.Mobile.Pages.Profile;
-using MellaLio.Mobile.Popups;
-using MellaLio.Mobile.PopUps;
-using MellaLio.Mobile.Utilities;
 
 namespace MellaLio.Mobile;
 
-[XamlFilePath("Pages\\Profile\\FlexSessionSignUpDatePage.xaml")]
 public partial class FlexSessionSignUpDatePage : BasePage
 {
 	/// <summary>

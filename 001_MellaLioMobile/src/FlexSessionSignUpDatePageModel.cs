@@ -216,9 +216,9 @@ public class FlexSessionSignUpDatePageModel : BasePageModel
         _personService = personService;
         MapCommand = new Command(async () =>
             {
-                // Both coordinates must have values. They are read before the try, so only
+                // The coordinates are read before the try, so only
                 // failures from Map.OpenAsync are swallowed.
-                var location = new Location(SignUp.SessionLocationLatitude.Value, SignUp.SessionLocationLongitude.Value);
+                var location = new Location((double)SignUp.SessionLocationLatitude, (double)SignUp.SessionLocationLongitude);
                 var options = new MapLaunchOptions { Name = SignUp.SessionLocationName };
 
                 try
@@ -232,17 +232,17 @@ public class FlexSessionSignUpDatePageModel : BasePageModel
             }
         );
         // The Uri constructor accepts SessionLink only as an absolute URI.
-        LinkCommand = new Command(async () => { await Browser.OpenAsync(new Uri(SignUp.SessionLink)); }, null);
+        LinkCommand = new Command(async () => { await Browser.OpenAsync(new Uri(SignUp.SessionLink)); });
         SignUpCommand = new Command(async () =>
         {
             // The edit view carries the current IsSignedUp, which ReverseInit uses to choose
             // between cancel and add.
             await CoreMethods.PushPopupPageModel<ConfirmFlexSessionSignUpPageModel>(this, new FlexSessionEditSignUpView(SignUp.SessionName, SignUp.SignUpId, SignUp.SessionTrackSignUpOption, SignUp.IsSignedUp));
-        }, null);
+        });
         CancelCommand = new Command(async () =>
         {
             await CoreMethods.PushPopupPageModel<CancelFlexSessionSignUpPageModel>(this, new FlexSessionEditSignUpView(SignUp.SessionName, SignUp.SignUpId, SignUp.SessionTrackSignUpOption, SignUp.IsSignedUp));
-        }, null);
+        });
         ReplaceCommand = new Command(() =>
         {
             // Replace opens the replace page directly, with no confirmation and no connectivity
@@ -250,7 +250,7 @@ public class FlexSessionSignUpDatePageModel : BasePageModel
             var signUpView = new FlexSessionSignUpView(SignUp.Date, SignUp.SignUpId);
             signUpView.SessionTrackCode = SignUp.SessionTrackCode;
             CoreMethods.PushPageModel<FlexSessionSignUpReplacePageModel>(signUpView);
-        }, null);
+        });
     }
 
     private ICommand mapCommand;

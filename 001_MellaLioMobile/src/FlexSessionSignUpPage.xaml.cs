@@ -1,4 +1,3 @@
-using MellaLio.Mobile.ViewModels;
 
 namespace MellaLio.Mobile;
 

@@ -233,9 +233,9 @@ public class FlexSessionSignUpPageModel : BasePageModel
         _personService = personService;
         MapCommand = new Command(async () =>
             {
-                // Both coordinates must have values. They are read before the try, so only
+                // The coordinates are read before the try, so only
                 // failures from Map.OpenAsync are swallowed.
-                var location = new Location(SignUp.SessionLocationLatitude.Value, SignUp.SessionLocationLongitude.Value);
+                var location = new Location((double)SignUp.SessionLocationLatitude, (double)SignUp.SessionLocationLongitude);
                 var options = new MapLaunchOptions { Name = SignUp.SessionLocationName };
 
                 try
@@ -252,17 +252,17 @@ public class FlexSessionSignUpPageModel : BasePageModel
         {
             // The Uri constructor accepts SessionLink only as an absolute URI.
             await Browser.OpenAsync(new Uri(SignUp.SessionLink));
-        }, null);
+        });
         SignUpCommand = new Command(async () =>
         {
             // The edit view carries the current IsSignedUp, which ReverseInit checks before
             // cancelling or replacing.
             await CoreMethods.PushPopupPageModel<ConfirmFlexSessionSignUpPageModel>(this, new FlexSessionEditSignUpView(SignUp.SessionName, SignUp.Id, SignUp.SessionTrackSignUpOption, SignUp.IsSignedUp));
-        }, null);
+        });
         CancelCommand = new Command(async () =>
         {
             await CoreMethods.PushPopupPageModel<CancelFlexSessionSignUpPageModel>(this, new FlexSessionEditSignUpView(SignUp.SessionName, SignUp.Id, SignUp.SessionTrackSignUpOption, SignUp.IsSignedUp));
-        }, null);
+        });
         ReplaceCommand = new Command(() =>
         {
             // Replace opens the replace page directly, with no confirmation and no connectivity
@@ -270,7 +270,7 @@ public class FlexSessionSignUpPageModel : BasePageModel
             var signUpView = new FlexSessionSignUpView(SignUp.SignUpDate, SignUp.Id);
             signUpView.SessionTrackCode = SignUp.SessionTrackCode;
             CoreMethods.PushPageModel<FlexSessionSignUpReplacePageModel>(signUpView);
-        }, null);
+        });
     }
 
     private ICommand mapCommand;

@@ -1,4 +1,3 @@
-using MellaLio.Mobile.Interfaces;
 using Mopups.Services;
 using ZXing.Net.Maui;
 using Color = Microsoft.Maui.Graphics.Color;

@@ -1,5 +1,4 @@
 using MellaLio.Mobile;
-using MellaLio.Mobile.Utilities;
 using Color = Microsoft.Maui.Graphics.Color;
 
 namespace MellaLio.Mobile

@@ -1,4 +1,3 @@
-using MellaLio.Mobile.Pages.Home;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
@@ -8,6 +7,9 @@ namespace MellaLio.Mobile
 {
     public partial class HallPassPage : BasePage
     {
+        public static readonly BindableProperty SemiCircleColorProperty = BindableProperty.Create(nameof(SemiCircleColor), typeof(Color), typeof(HallPassPage),
+                                                                                                  Colors.Transparent, propertyChanged: OnSemiCircleColorChanged);
+
         public HallPassPage(HallPassPageModel vm)
         {
             InitializeComponent();

@@ -2,7 +2,6 @@ using System.Windows.Input;
 using MellaLio.Mobile.Models;
 using MellaLio.Mobile.Models.Enums;
 using MellaLio.Mobile.Services;
-using UXDivers.MirimexKit;
 
 namespace MellaLio.Mobile;
 

@@ -1,5 +1,3 @@
-using MellaLio.Mobile.Infrastructure.Extensions;
-using MellaLio.Mobile.PopUps;
 using MellaLio.Mobile.Services;
 using Shiny.Beacons;
 using System.Diagnostics;

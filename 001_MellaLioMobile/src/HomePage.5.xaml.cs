@@ -2,6 +2,7 @@ using MellaLio.Mobile.Models;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
+using Microsoft.Maui.Controls.Xaml;
 
 namespace MellaLio.Mobile;
 

@@ -1,4 +1,5 @@
 using AlohaKit.Animations;
+using MellaLio.Mobile.Models;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
@@ -261,7 +262,7 @@ namespace MellaLio.Mobile
             var peekBinding = ((IMarkupExtension<Binding>)peekExtension).ProvideValue(peekServices);
             carousel.SetBinding(UXDivers.Mirimex.Carousel.NextPeekPercentageProperty, peekBinding);
             carousel.Margin = new Thickness(0, 0, 0, 35);
-            carousel.SetValue(Layout.PaddingProperty, new Thickness(0, 10, 0, 0));
+            carousel.SetValue(Microsoft.Maui.Controls.Layout.PaddingProperty, new Thickness(0, 10, 0, 0));
             carousel.SetValue(UXDivers.Mirimex.CarouselBase.ItemTemplateProperty, templateSelector);
             carouselContainer.Children.Add(carousel);
 
@@ -304,6 +305,84 @@ namespace MellaLio.Mobile
             menuList.ItemTemplate = menuItemTemplate;
             contentGrid.Children.Add(menuList);
             Content = contentGrid;
+        }
+
+        private HomePage homePage;
+        private UXDivers.Mirimex.CardView carouselContainer;
+        private UXDivers.Mirimex.Carousel carousel;
+        private IndicatorView indicatorView;
+        private CollectionView menuList;
+
+        public HomePage(HomePageModel vm)
+        {
+            InitializeComponent();
+            BindingContext = vm;
+        }
+
+        /// <summary>
+        /// What InitializeComponent hands each template loader: the page's name scope, the
+        /// objects above the template and the page.
+        /// </summary>
+        private abstract class TemplateLoader
+        {
+            internal NameScope _scope0, _scope1, _scope2, _scope3, _scope4, _scope5, _scope6, _scope7, _scope8, _scope9, _scope10, _scope11, _scope12, _scope13, _scope14, _scope15, _scope16, _scope17, _scope18, _scope19, _scope20, _scope21, _scope22, _scope23, _scope24, _scope25, _scope26, _scope27, _scope28, _scope29, _scope30, _scope31, _scope32, _scope33, _scope34, _scope35, _scope36, _scope37, _scope38, _scope39, _scope40, _scope41, _scope42, _scope43, _scope44, _scope45, _scope46, _scope47, _scope48, _scope49, _scope50, _scope51, _scope52, _scope53, _scope54, _scope55, _scope56, _scope57, _scope58, _scope59, _scope60, _scope61, _scope62, _scope63, _scope64, _scope65, _scope66, _scope67, _scope68, _scope69, _scope70, _scope71, _scope72, _scope73, _scope74, _scope75, _scope76, _scope77, _scope78, _scope79, _scope80, _scope81, _scope82, _scope83, _scope84, _scope85, _scope86, _scope87, _scope88, _scope89, _scope90, _scope91, _scope92, _scope93, _scope94, _scope95, _scope96, _scope97, _scope98, _scope99, _scope100, _scope101, _scope102, _scope103, _scope104, _scope105, _scope106, _scope107, _scope108, _scope109, _scope110, _scope111, _scope112, _scope113, _scope114, _scope115, _scope116, _scope117, _scope118, _scope119, _scope120, _scope121, _scope122, _scope123, _scope124, _scope125, _scope126, _scope127, _scope128, _scope129, _scope130, _scope131, _scope132, _scope133, _scope134, _scope135, _scope136, _scope137, _scope138, _scope139, _scope140, _scope141, _scope142, _scope143, _scope144, _scope145, _scope146, _scope147, _scope148, _scope149, _scope150, _scope151, _scope152, _scope153, _scope154, _scope155, _scope156, _scope157, _scope158, _scope159, _scope160, _scope161, _scope162, _scope163;
+            internal object[] parentValues;
+            internal HomePage root;
+        }
+
+        /// <summary>
+        /// The school's logo on its theme colour.
+        /// </summary>
+        private sealed class LogoTemplateLoader : TemplateLoader
+        {
+            internal object LoadDataTemplate()
+            {
+                var logo = new Image { Aspect = Aspect.AspectFit, Margin = new Thickness(30) };
+                logo.SetBinding(Image.SourceProperty, nameof(DashboardItem.ImageUri));
+                var card = new Grid { Margin = new Thickness(10), Children = { logo } };
+                card.SetValue(UXDivers.Mirimex.Effects.CornerRadiusProperty, new CornerRadius(30));
+                card.SetBinding(VisualElement.BackgroundColorProperty, nameof(DashboardItem.DarkColor));
+                return new Grid { Margin = new Thickness(0, 0, 0, 10), Children = { card } };
+            }
+        }
+
+        private sealed class NewsTemplateLoader : TemplateLoader
+        {
+            internal object LoadDataTemplate() => root.LoadDataTemplate();
+        }
+
+        /// <summary>
+        /// The emergency card; a tap opens the emergency page.
+        /// </summary>
+        private sealed class EmergencyTemplateLoader : TemplateLoader
+        {
+            internal object LoadDataTemplate()
+            {
+                var icon = new UXDivers.Mirimex.RoundedIcon { HeightRequest = 96, WidthRequest = 96, HorizontalOptions = LayoutOptions.Start };
+                icon.SetBinding(UXDivers.Mirimex.RoundedIcon.IconTextProperty, nameof(DashboardItem.Icon));
+                icon.SetDynamicResource(UXDivers.Mirimex.RoundedIcon.IconColorProperty, "DashboardIconColor");
+                var name = new Label { FontAttributes = FontAttributes.Bold, VerticalTextAlignment = TextAlignment.Center };
+                Grid.SetRow(name, 1);
+                name.SetBinding(Label.TextProperty, nameof(DashboardItem.Name));
+                name.SetDynamicResource(Label.TextColorProperty, "OverDarkTextColor");
+                var card = new Grid
+                {
+                    Margin = new Thickness(10),
+                    Padding = new Thickness(30),
+                    RowDefinitions = { new RowDefinition(GridLength.Auto), new RowDefinition(GridLength.Star) },
+                    Children = { icon, name }
+                };
+                card.SetBinding(VisualElement.BackgroundColorProperty, nameof(DashboardItem.DarkColor));
+                var tap = new TapGestureRecognizer();
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.EmergencyCommand", source: root));
+                card.GestureRecognizers.Add(tap);
+                return new Grid { Margin = new Thickness(0, 0, 0, 10), Children = { card } };
+            }
+        }
+
+        private sealed class MenuItemTemplateLoader : TemplateLoader
+        {
+            internal object LoadDataTemplate() => CreateNavigationCardsItemTemplate().CreateContent();
         }
     }
 }

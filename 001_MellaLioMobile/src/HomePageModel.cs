@@ -7,9 +7,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
+#if ANDROID
 using Android.Content;
 
 using Android.OS;
+#endif
 
 using MellaLio.Mobile.Helpers;
 using MellaLio.Mobile.Models;
@@ -243,6 +245,7 @@ namespace MellaLio.Mobile
             {
                 // https://stackoverflow.com/questions/33092181/how-to-check-if-android-animation-is-turned-off-in-developer-options-settings
                 bool areAnimationDisabled = false;
+#if ANDROID
                 var r = Platform.AppContext.ContentResolver;
                 // These reads go through Android.Provider, so this path depends on the Android
                 // platform APIs.
@@ -252,6 +255,7 @@ namespace MellaLio.Mobile
                 // Looping is turned off only when all three scales are 0. A missing setting reads
                 // as 1, and a scale such as 0.5 keeps looping on.
                 areAnimationDisabled = durationScale == 0 && transitionScale == 0 && windowScale == 0;
+#endif
                 EnableCarouselLoop = !areAnimationDisabled;
             }
 

@@ -1,5 +1,3 @@
-using MellaLio.Mobile.Extensions;
-using MellaLio.Mobile.ViewModels;
 
 namespace MellaLio.Mobile;
 

@@ -1,7 +1,3 @@
-using MellaLio.Mobile.Controls;
-using MellaLio.Mobile.Controls.Popups;
-using MellaLio.Mobile.Pages.Onboarding;
-using MellaLio.Mobile.ViewModels;
 
 namespace MellaLio.Mobile
 {

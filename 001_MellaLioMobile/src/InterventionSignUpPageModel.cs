@@ -81,7 +81,7 @@ namespace MellaLio.Mobile
 
             MapCommand = new Command(async () =>
             {
-                var location = new Location(SignUp.InterventionLocationLatitude.Value, SignUp.InterventionLocationLongitude.Value);
+                var location = new Location((double)SignUp.InterventionLocationLatitude, (double)SignUp.InterventionLocationLongitude);
                 var options = new MapLaunchOptions
                 {
                     Name = SignUp.InterventionLocationName

@@ -1,6 +1,4 @@
-using Maui.Controls.Sample.Components;
 using Microsoft.Extensions.DependencyInjection;
-using MellaLio.Mobile.Utils;
 namespace MellaLio.Mobile;
 
 public partial class InterventionUpcomingSignUpsPage : BasePage

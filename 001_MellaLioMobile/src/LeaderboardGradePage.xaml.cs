@@ -1,4 +1,3 @@
-using MellaLio.Mobile.Extensions;
  
 namespace MellaLio.Mobile;
  

@@ -8,8 +8,6 @@ using System.Windows.Input;
 using Controls.UserDialogs.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Networking;
-using MellaLio.Mobile.Core;
-using MellaLio.Mobile.Core.Pages;
 using MellaLio.Mobile.Helpers;
 using MellaLio.Mobile.Models;
 using MellaLio.Mobile.Services;

@@ -1,4 +1,3 @@
-using MellaLio.Mobile.Features.Auth;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
@@ -39,7 +38,7 @@ public partial class LifeLinePage : BasePage
             {
                 new Setter { Property = Grid.ColumnDefinitionsProperty, Value = new ColumnDefinitionCollection(new ColumnDefinition(GridLength.Auto), new ColumnDefinition(GridLength.Star)) },
                 new Setter { Property = Grid.ColumnSpacingProperty, Value = 8d },
-                new Setter { Property = Layout.PaddingProperty, Value = new Thickness(16) }
+                new Setter { Property = Microsoft.Maui.Controls.Layout.PaddingProperty, Value = new Thickness(16) }
             }
         });
 

@@ -1,4 +1,3 @@
-using MellaLio.Mobile.Components.Views;
 using MellaLio.Mobile.Models;
 
 namespace MellaLio.Mobile;

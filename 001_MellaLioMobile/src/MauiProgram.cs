@@ -5,8 +5,11 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Controls.Compatibility;
 using Microsoft.Maui.Controls.Hosting;
 using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Handlers;
 using UXDivers.Mirimex;
+#if ANDROID
 using AndroidX.AppCompat.Widget;
+#endif
 using UXDivers.Mirimex.Maps;
 using Shiny;
 using ZXing.Net.Maui.Controls;
@@ -106,6 +109,7 @@ public static class MauiProgram
             .RegisterAppServices();
 
 
+#if ANDROID
         // The string key is only a label for the mapping entry. The lambda never checks the page
         // or view, so every toolbar in the app gets these inset changes, whichever page shows it.
         Microsoft.Maui.Handlers.ToolbarHandler.Mapper.AppendToMapping("BasePage", (handler, view) =>
@@ -137,6 +141,7 @@ public static class MauiProgram
             toolbar.ContentInsetEndWithActions = 0;
             toolbar.SetContentInsetsAbsolute(0, 0);
         });
+#endif
 
         var mauiApp = builder.Build();
         // This runs after Build, because the service provider only exists once the app is built.
@@ -180,27 +185,27 @@ public static class MauiProgram
         NavigationService.RegisterModelMapping(typeof(CancelFlexSessionSignUpPageModel), typeof(CancelFlexSessionSignUpPage));
 
         //Register popups
-        builder.Services.AddTransient<ErrorAlertPage, ErrorAlertPageModel>();
-        builder.Services.AddTransient<EmailAuthenticationPage, EmailAuthenticationPageModel>();
-        builder.Services.AddTransient<NotificationConfirmPage, NotificationConfirmPageModel>();
-        builder.Services.AddTransient<HallPassSelectionPage, HallPassSelectionPageModel>();
-        builder.Services.AddTransient<ConfirmHallPassClosePage, ConfirmHallPassClosePageModel>();
-        builder.Services.AddTransient<ConfirmHallPassAddPage, ConfirmHallPassAddPageModel>();
-        builder.Services.AddTransient<ConfirmCheckInPage, ConfirmCheckInPageModel>();
-        builder.Services.AddTransient<ConfirmCheckOutPage, ConfirmCheckOutPageModel>();
-        builder.Services.AddTransient<LocationPermissionPage, LocationPermissionPageModel>();
-        builder.Services.AddTransient<CancelActivitySignUpPage, CancelActivitySignUpPageModel>();
-        builder.Services.AddTransient<CancelRewardRedemptionPage, CancelRewardRedemptionPageModel>();
-        builder.Services.AddTransient<RewardRedemptionPage, RewardRedemptionPageModel>();
-        builder.Services.AddTransient<NotificationAlertPage, NotificationAlertPageModel>();
-        builder.Services.AddTransient<ConfirmInterventionSignUpPage, ConfirmInterventionSignUpPageModel>();
-        builder.Services.AddTransient<CancelInterventionSignUpPage, CancelInterventionSignUpPageModel>();
-        builder.Services.AddTransient<ActivitySignUpPage, ActivitySignUpPageModel>();
-        builder.Services.AddTransient<CancelActivitySignUpItemPage, CancelActivitySignUpItemPageModel>();
-        builder.Services.AddTransient<ConfirmSignOutPage, ConfirmSignOutPageModel>();
-        builder.Services.AddTransient<SimpleDialogPage, SimpleDialogPageModel>();
-        builder.Services.AddTransient<ConfirmFlexSessionSignUpPage, ConfirmFlexSessionSignUpPageModel>();
-        builder.Services.AddTransient<CancelFlexSessionSignUpPage, CancelFlexSessionSignUpPageModel>();
+        builder.Services.AddTransient<ErrorAlertPage>().AddTransient<ErrorAlertPageModel>();
+        builder.Services.AddTransient<EmailAuthenticationPage>().AddTransient<EmailAuthenticationPageModel>();
+        builder.Services.AddTransient<NotificationConfirmPage>().AddTransient<NotificationConfirmPageModel>();
+        builder.Services.AddTransient<HallPassSelectionPage>().AddTransient<HallPassSelectionPageModel>();
+        builder.Services.AddTransient<ConfirmHallPassClosePage>().AddTransient<ConfirmHallPassClosePageModel>();
+        builder.Services.AddTransient<ConfirmHallPassAddPage>().AddTransient<ConfirmHallPassAddPageModel>();
+        builder.Services.AddTransient<ConfirmCheckInPage>().AddTransient<ConfirmCheckInPageModel>();
+        builder.Services.AddTransient<ConfirmCheckOutPage>().AddTransient<ConfirmCheckOutPageModel>();
+        builder.Services.AddTransient<LocationPermissionPage>().AddTransient<LocationPermissionPageModel>();
+        builder.Services.AddTransient<CancelActivitySignUpPage>().AddTransient<CancelActivitySignUpPageModel>();
+        builder.Services.AddTransient<CancelRewardRedemptionPage>().AddTransient<CancelRewardRedemptionPageModel>();
+        builder.Services.AddTransient<RewardRedemptionPage>().AddTransient<RewardRedemptionPageModel>();
+        builder.Services.AddTransient<NotificationAlertPage>().AddTransient<NotificationAlertPageModel>();
+        builder.Services.AddTransient<ConfirmInterventionSignUpPage>().AddTransient<ConfirmInterventionSignUpPageModel>();
+        builder.Services.AddTransient<CancelInterventionSignUpPage>().AddTransient<CancelInterventionSignUpPageModel>();
+        builder.Services.AddTransient<ActivitySignUpPage>().AddTransient<ActivitySignUpPageModel>();
+        builder.Services.AddTransient<CancelActivitySignUpItemPage>().AddTransient<CancelActivitySignUpItemPageModel>();
+        builder.Services.AddTransient<ConfirmSignOutPage>().AddTransient<ConfirmSignOutPageModel>();
+        builder.Services.AddTransient<SimpleDialogPage>().AddTransient<SimpleDialogPageModel>();
+        builder.Services.AddTransient<ConfirmFlexSessionSignUpPage>().AddTransient<ConfirmFlexSessionSignUpPageModel>();
+        builder.Services.AddTransient<CancelFlexSessionSignUpPage>().AddTransient<CancelFlexSessionSignUpPageModel>();
         return builder;
     }
 

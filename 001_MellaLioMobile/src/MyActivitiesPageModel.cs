@@ -1,9 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using MellaLio.Mobile.Helpers;
-using MellaLio.Mobile.Messages;
 using MellaLio.Mobile.Models;
-using MellaLio.Mobile.PopupPages;
 using MellaLio.Mobile.Services;
 using Mopups.Services;
 using Network = Microsoft.Maui.Networking.Connectivity;

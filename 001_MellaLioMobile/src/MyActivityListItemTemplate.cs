@@ -1,6 +1,5 @@
 namespace MellaLio.Mobile;
 
-[Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute("Pages\\Profile\\Templates\\MyActivityListItemTemplate.xaml")]
 public partial class MyActivityListItemTemplate : Microsoft.Maui.Controls.ContentView
 {
 	/// <summary>

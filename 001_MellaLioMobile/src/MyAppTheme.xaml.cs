@@ -1,5 +1,3 @@
-using MellaLio.Mobile.Pages;
-using MellaLio.Mobile.Pages.Components;
 
 namespace MellaLio.Mobile;
 

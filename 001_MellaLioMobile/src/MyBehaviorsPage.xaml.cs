@@ -1,5 +1,4 @@
 using CommunityToolkit.Maui.Views;
-using MellaLio.Mobile.Controls;
 using MellaLio.Mobile.Helpers;
 
 namespace MellaLio.Mobile;

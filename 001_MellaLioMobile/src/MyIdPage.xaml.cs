@@ -1,21 +1,20 @@
 using Microsoft.Extensions.Logging;
-using MellaLio.ORM.Networking;
-using MellaLio.ORM.Storage;
-using MellaLio.ORM.Mobile.DependencyServices;
-using MellaLio.ORM.Messages.Requests;
-using MellaLio.ORM.Messages.Responses;
-using MellaLio.ORM.Messages;
 using MellaLio.Mobile.Services;
-using MellaLio.ORM.Models;
 using Camera.MAUI;
 using Camera.MAUI.ZXingHelper;
-using MellaLio.ORM.Obj;
 using Microsoft.Maui.Graphics;
 
 namespace MellaLio.Mobile
 {
     public partial class MyIdPage : BasePage
     {
+        public MyIdPage(MyIdPageModel vm)
+        {
+            InitializeComponent();
+
+            BindingContext = vm;
+        }
+
         /// <summary>
         /// Paints one open, round-capped arc; position, size, angles and color are fixed at
         /// construction, so a different arc needs a new instance.

@@ -568,6 +568,7 @@ public class MyIdPageModel : BasePageModel
         {
             var inSilentMode = false;
 
+#if ANDROID
             var contentResolver = Platform.AppContext.ContentResolver;
             // Android global animation scales default to 1.0 when unset. All three at 0 means
             // system animations are off, and looping is then disabled.
@@ -576,6 +577,7 @@ public class MyIdPageModel : BasePageModel
             float animWindow = global::Android.Provider.Settings.Global.GetFloat(contentResolver, global::Android.Provider.Settings.Global.WindowAnimationScale, 1.0f);
 
             inSilentMode = animDuration == 0 && animTransition == 0 && animWindow == 0;
+#endif
 
             EnableCarouselLoop = !inSilentMode;
         }

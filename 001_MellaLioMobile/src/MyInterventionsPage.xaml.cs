@@ -1,6 +1,4 @@
-using MellaLio.Mobile.MenuHelpers;
 using MellaLio.Mobile.Models;
-using MellaLio.Mobile.Services.Navigation;
 
 namespace MellaLio.Mobile;
 

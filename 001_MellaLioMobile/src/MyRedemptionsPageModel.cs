@@ -3,9 +3,7 @@ using System.Windows.Input;
 using Controls.UserDialogs.Maui;
 using MellaLio.Mobile.Helpers;
 using MellaLio.Mobile.Models;
-using MellaLio.Mobile.Resources.Strings;
 using MellaLio.Mobile.Services;
-using RoutingDataPayload = MellaLio.Mobile.Models.RoutingDataPayload;
 
 namespace MellaLio.Mobile;
 

@@ -379,7 +379,7 @@ namespace MellaLio.Mobile
 
             // Reached only after a remote call was attempted. The offline and throttled returns
             // above leave the title unchanged.
-            PageTitle = Settings.AvailablePoints.AvailablePointsDisplay();
+            PageTitle = DisplayHelpers.AvailablePointsDisplay(Settings.AvailablePoints);
         }
 
         private async Task InitializePage()

@@ -1,6 +1,4 @@
 namespace MellaLio.Mobile;
-using MellaLio.Mobile.Controls;
-using MellaLio.Mobile.Utils.Animations;
 using MellaLio.Mobile.Models;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -4,6 +4,7 @@ using MellaLio.Mobile.Helpers;
 using MellaLio.Mobile.Models;
 using MellaLio.Mobile.Services;
 using Microsoft.Maui.Networking;
+using JetBrains.Annotations;
 using PropertyChanged;
 
 namespace MellaLio.Mobile;

@@ -2,6 +2,7 @@ using System.Windows.Input;
 using MellaLio.Mobile.Helpers;
 using MellaLio.Mobile.Models;
 using MellaLio.Mobile.Services;
+using JetBrains.Annotations;
 using PropertyChanged;
 
 namespace MellaLio.Mobile;

@@ -1,4 +1,3 @@
-using MellaLio.Mobile.Components.Popups.ContextActions;
 using MellaLio.Mobile.Models;
 using Mopups.Pages;
 using Mopups.Services;

@@ -69,7 +69,7 @@ public partial class QrCodeScanner : ContentView, IAsyncDisposable
         ScanView.BarCodeDetectionEnabled = true;
     }
 
-    private void BarcodeDetected(object sender, ZXingHelper.BarcodeEventArgs args)
+    private void BarcodeDetected(object sender, Camera.MAUI.ZXingHelper.BarcodeEventArgs args)
     {
         // Only the first result is read, matching ReadMultipleCodes = false; a null entry becomes
         // an empty string, so ScanResult is never set to null here.

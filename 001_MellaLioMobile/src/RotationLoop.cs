@@ -48,6 +48,7 @@ namespace MellaLio.Mobile
 
         protected override async Task Animate(VisualElement target, State state)
         {
+#if ANDROID
             var contentResolver = Microsoft.Maui.ApplicationModel.Platform.AppContext.ContentResolver;
 
             // Each scale reads as 1.0 when the setting is absent, so a missing setting counts as
@@ -72,6 +73,7 @@ namespace MellaLio.Mobile
 
             if (!playServices)
                 return;
+#endif
 
             if (!ShouldAnimate(_duration))
                 return;

@@ -8,6 +8,8 @@ namespace MellaLio.Mobile;
 [XamlFilePath("Pages\\Menu\\SchoolActivityPage.xaml")]
 public partial class SchoolActivityPage : BasePage
 {
+    private void InitializeComponent() => BuildLayout();
+
     /// <summary>
     /// Builds the whole page in code. Every binding is a string path against the page's binding
     /// context, so a renamed property is not caught when compiling and that value just stops

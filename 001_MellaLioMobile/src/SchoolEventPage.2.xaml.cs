@@ -6,11 +6,6 @@ namespace MellaLio.Mobile;
 
 public partial class SchoolEventPage : BasePage
 {
-	public SchoolEventPage(SchoolEventPageModel model) : base(model)
-	{
-		InitializeComponent();
-	}
-
 	private void InitializeComponent()
 	{
 		Resources = new ResourceDictionary();
@@ -20,7 +15,7 @@ public partial class SchoolEventPage : BasePage
 		SetDynamicResource(MirimexNavigationPage.BarBackgroundColorProperty, "BasePageColor");
 		SetDynamicResource(MirimexNavigationPage.BarTextColorProperty, "AccentColor");
 		SetDynamicResource(Shell.BackgroundColorProperty, "BasePageColor");
-		SetBinding(Page.TitleProperty, "Event.Name");
+		this.SetBinding(Page.TitleProperty, "Event.Name");
 
 		var rootGrid = new Grid
 		{

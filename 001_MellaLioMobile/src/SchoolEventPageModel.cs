@@ -21,8 +21,7 @@ namespace MellaLio.Mobile
         {
             MapCommand = new Command(async () =>
             {
-                // Both coordinates must have values. The Value reads are outside the try block.
-                var location = new Location(Event.LocationLatitude.Value, Event.LocationLongitude.Value);
+                var location = new Location((double)Event.LocationLatitude, (double)Event.LocationLongitude);
                 var options = new MapLaunchOptions { Name = Event.LocationName };
                 // Any failure to launch the map is swallowed, so the command reports no error to
                 // the user.

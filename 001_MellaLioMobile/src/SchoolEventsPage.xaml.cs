@@ -1,6 +1,4 @@
 using System.CodeDom.Compiler;
-using MellaLio.Mobile.Controls;
-using MellaLio.Mobile.Controls.Inputs;
 using MellaLio.Mobile.Models;
 using UXDivers.Mirimex;
 

@@ -5,6 +5,8 @@ namespace MellaLio.Mobile;
 
 public partial class SchoolFlexSessionsTodayPage : BasePage
 {
+	private static object CreateGroupHeaderView() => new FlexTrackGroupHeaderTemplate().LoadDataTemplate();
+
 	private sealed class FlexTrackGroupHeaderTemplate
 	{
 		internal object LoadDataTemplate()

@@ -11,6 +11,8 @@ namespace MellaLio.Mobile
 {
 	public partial class SchoolFlexSessionsTodayPage : BasePage
 	{
+		private static object CreateSessionView() => new FlexSessionTemplateLoader().LoadDataTemplate();
+
 		private sealed class FlexSessionTemplateLoader
 		{
 			/// <summary>

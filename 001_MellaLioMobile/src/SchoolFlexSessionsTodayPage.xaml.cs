@@ -22,9 +22,9 @@ public partial class SchoolFlexSessionsTodayPage : BasePage
     {
         FlexTodayRef = this;
 
-        SetBinding(BasePage.RightIconCommandProperty, "RefreshCommand");
+        this.SetBinding(BasePage.RightIconCommandProperty, "RefreshCommand");
         SetValue(BasePage.RightIconProperty, "↻");
-        SetBinding(Page.TitleProperty, "PageTitle");
+        this.SetBinding(Page.TitleProperty, "PageTitle");
 
         var rootLayout = new StackLayout { VerticalOptions = LayoutOptions.FillAndExpand };
 

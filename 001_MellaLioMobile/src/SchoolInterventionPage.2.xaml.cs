@@ -83,7 +83,7 @@ public partial class SchoolInterventionPage : BasePage
                 new RowDefinition(GridLength.Star))
         };
         Grid.SetRow(details, 1);
-        details.SetValue(Effects.ApplyIOSSafeAreaAsPaddingProperty, IOSSafeArea.Top);
+        details.SetValue(UXDivers.Mirimex.Effects.ApplyIOSSafeAreaAsPaddingProperty, IOSSafeArea.Top);
         details.SetBinding(VisualElement.IsVisibleProperty, "ShowDetails");
 
         var nameLabel = new Label();

@@ -1,5 +1,3 @@
-using MellaLio.Mobile.Pages.Menu;
-
 namespace MellaLio.Mobile;
 
 public partial class SchoolInterventionPage : BasePage

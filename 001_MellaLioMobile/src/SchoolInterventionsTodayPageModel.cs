@@ -2,7 +2,6 @@ namespace MellaLio.Mobile;
 
 using CommunityToolkit.Maui.Core.Extensions;
 using Controls.UserDialogs.Maui;
-using MellaLio.ClientModels;
 using MellaLio.Mobile.Helpers;
 using MellaLio.Mobile.Models;
 using MellaLio.Mobile.Services;

@@ -4,8 +4,6 @@ using System.Windows.Input;
 using MellaLio.Mobile.Helpers;
 using MellaLio.Mobile.Models;
 using MellaLio.Mobile.Services;
-using MellaLio.Mobile.Resources.Strings;
-using RoutingDataPayload = MellaLio.Mobile.Models.RoutingDataPayload;
 
 namespace MellaLio.Mobile;
 

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using MellaLio.Mobile.Helpers;
 using MellaLio.Mobile.Models;
 using MellaLio.Mobile.Services;
-using RoutingDataPayload = MellaLio.Mobile.Models.RoutingDataPayload;
 
 namespace MellaLio.Mobile;
 

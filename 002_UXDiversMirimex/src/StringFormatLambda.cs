@@ -56,8 +56,9 @@ namespace UXDivers.Mirimex
 			// Checked on the original text, so any unescaped {digit} forbids named placeholders.
 			bool positional_params = _positionParametersExpression.IsMatch(_compiledExpression);
 
-			// Indices follow name length, not declaration order, and go only to names actually
-			// found. Example: "{Last}, {First}" becomes "{0}, {1}" with positions Last, First.
+			// Longer names go first, so a name that begins another ({First}, {FirstName}) cannot take
+			// its place. Indices go only to names actually found. Example: "{Last}, {First}" becomes
+			// "{1}, {0}" with positions First, Last.
 			foreach (Param param in Sort(_expression.Parameters))
 			{
 				// Needs an opening brace after an even run of braces, so escaped "{{Name}}" stays
@@ -88,7 +89,7 @@ namespace UXDivers.Mirimex
 
 		private static IOrderedEnumerable<Param> Sort(Collection<Param> parameters)
 		{
-			return parameters.OrderBy(x => x.Name.Length);
+			return parameters.OrderByDescending(x => x.Name.Length);
 		}
 
 		public object Invoke(XamlValueConverterProvider converter)

@@ -56,6 +56,8 @@ namespace MellaLio.Mobile.Models
 
 
         public bool ShowInterventionDetail { get; set; }
+
+        public bool ShowInterventionAttendance { get; set; }
         
         public string InterventionsLabel { get; set; }
 

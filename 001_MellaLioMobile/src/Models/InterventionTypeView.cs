@@ -1,4 +1,3 @@
-using MellaLio.Mobile.Infrastructure.Converters;
 using UXDivers.Mirimex;
 
 namespace MellaLio.Mobile.Models

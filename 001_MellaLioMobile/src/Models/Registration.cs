@@ -5,8 +5,8 @@ using SQLite;
 namespace MellaLio.Mobile.Models
 {
     /// <summary>
-    /// Only Id, the dates, SchoolCode and SchoolYearId are stored. The [Ignore] fields exist only
-    /// in memory.
+    /// Only Id, the dates, SchoolCode, SchoolYearId and AuthenticationMethod are stored. The [Ignore]
+    /// fields exist only in memory.
     /// </summary>
     public class Registration
     {
@@ -28,7 +28,6 @@ namespace MellaLio.Mobile.Models
         [Ignore]
         public string? CodeVerifier { get; set; }
 
-        [Ignore]
         public AuthenticationMethods AuthenticationMethod { get; set; }
 
         [Ignore]

@@ -11,5 +11,6 @@ public enum RemoteDataResultTypes
     AppUpdateRequired = 3,
     TooManyRegistrations = 4,
     Expired = 5,
-    Success = 6
+    NoData = 6,
+    Success = 7
 }

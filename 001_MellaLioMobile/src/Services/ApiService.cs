@@ -83,13 +83,13 @@ public class ApiService : IApiService
 		return result;
 	}
 
-	public async Task<RemoteResponse<T>> TokenGetAndRetryItemAsync<T>(Uri uri, Func<int, TimeSpan> sleepDurationProvider, int retryCount, Func<Exception, TimeSpan, Task> onWaitAndRetry = null)
+	public async Task<RemoteResponse<T>> TokenGetAndRetryItemAsync<T>(Uri uri, Func<int, TimeSpan> sleepDurationProvider, int totalRetries, Func<Exception, TimeSpan, Task> onRetry = null)
 		where T : class
 	{
 		var result = await _networkService.WaitAndRetry(async (_) =>
 		{
 			return await ProcessTokenGetItemRequest<T>(uri);
-		}, sleepDurationProvider, retryCount, onWaitAndRetry)
+		}, sleepDurationProvider, totalRetries, onRetry)
 		.ConfigureAwait(false);
 
 		return result;
@@ -211,13 +211,13 @@ public class ApiService : IApiService
 		return result;
 	}
 
-	public async Task<RemoteResponse<T>> TokenGetAndRetryItemsAsync<T>(Uri uri, Func<int, TimeSpan> sleepDurationProvider, int retryCount, Func<Exception, TimeSpan, Task> onWaitAndRetry = null)
+	public async Task<RemoteResponse<T>> TokenGetAndRetryItemsAsync<T>(Uri uri, Func<int, TimeSpan> sleepDurationProvider, int totalRetries, Func<Exception, TimeSpan, Task> onRetry = null)
 		where T : class
 	{
 		var result = await _networkService.WaitAndRetry(async (_) =>
 		{
 			return await ProcessTokenGetItemsRequest<T>(uri);
-		}, sleepDurationProvider, retryCount, onWaitAndRetry)
+		}, sleepDurationProvider, totalRetries, onRetry)
 		.ConfigureAwait(false);
 
 		return result;

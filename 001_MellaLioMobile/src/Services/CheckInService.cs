@@ -1,4 +1,9 @@
 using AutoMapper;
+using Controls.UserDialogs.Maui;
+using MellaLio.Mobile.Helpers;
+using MellaLio.Mobile.Models;
+using MellaLio.Mobile.Models.Api;
+using MellaLio.Mobile.Models.Enums;
 
 namespace MellaLio.Mobile.Services;
 

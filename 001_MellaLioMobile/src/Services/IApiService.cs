@@ -23,7 +23,7 @@ public interface IApiService
     /// </summary>
     Task<RemoteResponse<T>> GetAndRetryItemAsync<T>(Uri uri, Func<int, TimeSpan> sleepDurationProvider, int retryCount, Func<System.Exception, System.TimeSpan, Task> onWaitAndRetry = null) where T : class;
     Task<RemoteResponse<T>> TokenGetAndRetryItemAsync<T>(System.Uri uri, int retryCount, Func<Exception, int, Task> onRetry = null) where T : class;
-    Task<RemoteResponse<T>> TokenGetAndRetryItemAsync<T>(Uri uri, Func<int, TimeSpan> sleepDurationProvider, int retryCount, Func<System.Exception, System.TimeSpan, Task> onWaitAndRetry = null) where T : class;
+    Task<RemoteResponse<T>> TokenGetAndRetryItemAsync<T>(Uri uri, Func<int, TimeSpan> sleepDurationProvider, int totalRetries, Func<System.Exception, System.TimeSpan, Task> onRetry = null) where T : class;
     /// <summary>
     /// The type parameter T is not used by the signature, unlike the non-generic overload below.
     /// </summary>
@@ -38,7 +38,7 @@ public interface IApiService
     Task<RemoteResponse<T>> GetAndRetryItemsAsync<T>(System.Uri uri, Func<int, TimeSpan> sleepDurationProvider, int retryCount, Func<System.Exception, System.TimeSpan, Task> onWaitAndRetry = null) where T : class;
     Task<RemoteResponse<T>> TokenGetItemsAsync<T>(System.Uri uri) where T : class;
     Task<RemoteResponse<T>> TokenGetAndRetryItemsAsync<T>(System.Uri uri, int retryCount, Func<Exception, int, Task> onRetry = null) where T : class;
-    Task<RemoteResponse<T>> TokenGetAndRetryItemsAsync<T>(System.Uri uri, Func<int, TimeSpan> sleepDurationProvider, int retryCount, Func<System.Exception, System.TimeSpan, Task> onWaitAndRetry = null) where T : class;
+    Task<RemoteResponse<T>> TokenGetAndRetryItemsAsync<T>(System.Uri uri, Func<int, TimeSpan> sleepDurationProvider, int totalRetries, Func<System.Exception, System.TimeSpan, Task> onRetry = null) where T : class;
     Task<RemoteResponse<string>> PostTokenHeaderAsync<T>(string schoolCode, System.Uri uri, T value) where T : class;
     /// <summary>
     /// T is the response type and X the posted body type.

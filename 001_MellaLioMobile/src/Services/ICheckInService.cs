@@ -20,7 +20,7 @@ public interface ICheckInService
     Task<Location> GetCurrentLocation(CancellationTokenSource cts);
 
     Task<LocationResults> ValidateCurrentLocation(decimal latitude, decimal longitude, int radius,
-        CancellationTokenSource cts, bool showLoading);
+        CancellationTokenSource cts, bool showLoading = false);
 
     /// <summary>
     /// Compares a fix already in hand against a target point, with the radius as the allowed

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MellaLio.Mobile.Helpers;
-using MellaLio.Mobile.Pages;
 using Microsoft.Maui.Controls;
 using Mopups.Pages;
 

@@ -19,9 +19,11 @@ public class PageModelCoreMethods : IPageModelCoreMethods
         });
     }
     
-    public void PopPageModel(bool modal = false, bool animate = true)
+    public void PopPageModel(bool modal = false, bool animate = true, bool addToNavigationStack = true, bool clearNavigationStack = false)
     {
-        ShellNavigate("..", null, animate);
+        // Clearing the stack goes back past every pushed page to the root of the current tab.
+        var pops = clearNavigationStack ? Math.Max(1, Shell.Current.Navigation.NavigationStack.Count - 1) : 1;
+        ShellNavigate(string.Join("/", Enumerable.Repeat("..", pops)), null, animate);
     }
     
     public void PopPageModel(object? data, bool modal = false, bool animate = true)
@@ -29,12 +31,12 @@ public class PageModelCoreMethods : IPageModelCoreMethods
         ShellNavigate("..", data, animate);
     }
 
-    public void PushPageModel<T>(bool animate = true) where T : BasePageModel
+    public void PushPageModel<T>(bool animate = true, bool addToNavigationStack = true) where T : BasePageModel
     {
         ShellNavigate(TransformPageModelToShellRoute<T>() ?? "", null, animate);
     }
 
-    public void PushPageModel<T>(object? data, bool modal = false, bool animate = true) where T : BasePageModel
+    public void PushPageModel<T>(object? data, bool modal = false, bool animate = true, bool addToNavigationStack = true) where T : BasePageModel
     {
         ShellNavigate(TransformPageModelToShellRoute<T>() ?? "", data, animate);
     }

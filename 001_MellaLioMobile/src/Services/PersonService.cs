@@ -9,7 +9,6 @@ using MellaLio.Mobile.Helpers;
 using MellaLio.Mobile.Models;
 using MellaLio.Mobile.Models.Api;
 using MellaLio.Mobile.Models.Enums;
-using MellaLio.Mobile.Models.Extensions;
 using MellaLio.Mobile.Models.Mappings;
 using UXDivers.Mirimex;
 

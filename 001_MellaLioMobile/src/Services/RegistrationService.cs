@@ -533,13 +533,13 @@ public class RegistrationService
         // The result is not checked, so a failed removal doesn't stop the reset. RegistrationId
         // then keeps its value.
         await RemoveNotificationRegistration().ConfigureAwait(false);
-        await _dataStore.ClearTable<SchoolNews>().ConfigureAwait(false);
+        await _dataStore.ClearTable<Models.SchoolNews>().ConfigureAwait(false);
         // Settings.SchoolCode is deliberately left set here because RemovePerson and
         // RemoveCheckIns use it to find this school's rows.
         await _dataStore.RemovePerson(Settings.SchoolCode).ConfigureAwait(false);
 
-        await _dataStore.ClearTable<PersonBadge>().ConfigureAwait(false);
-        await _dataStore.ClearTable<PersonNotification>().ConfigureAwait(false);
+        await _dataStore.ClearTable<Models.PersonBadge>().ConfigureAwait(false);
+        await _dataStore.ClearTable<Models.PersonNotification>().ConfigureAwait(false);
         await _dataStore.RemoveCheckIns(Settings.SchoolCode).ConfigureAwait(false);
         await _dataStore.ClearTable<AvailableEvent>().ConfigureAwait(false);
 
@@ -558,13 +558,13 @@ public class RegistrationService
             await _dataStore.ClearTable<CheckIn>().ConfigureAwait(false);
             await _dataStore.ClearTable<AvailableEvent>().ConfigureAwait(false);
             await _dataStore.ClearTable<Models.Person>().ConfigureAwait(false);
-            await _dataStore.ClearTable<PersonBadge>().ConfigureAwait(false);
-            await _dataStore.ClearTable<PersonNotification>().ConfigureAwait(false);
+            await _dataStore.ClearTable<Models.PersonBadge>().ConfigureAwait(false);
+            await _dataStore.ClearTable<Models.PersonNotification>().ConfigureAwait(false);
 
-            await _dataStore.ClearTable<AppConfiguration>().ConfigureAwait(false);
-            await _dataStore.ClearTable<AppMenuItem>().ConfigureAwait(false);
-            await _dataStore.ClearTable<SchoolNews>().ConfigureAwait(false);
-            await _dataStore.ClearTable<School>().ConfigureAwait(false);
+            await _dataStore.ClearTable<Models.AppConfiguration>().ConfigureAwait(false);
+            await _dataStore.ClearTable<Models.AppMenuItem>().ConfigureAwait(false);
+            await _dataStore.ClearTable<Models.SchoolNews>().ConfigureAwait(false);
+            await _dataStore.ClearTable<Models.School>().ConfigureAwait(false);
         }
         catch (Exception ex)
         {

@@ -1,6 +1,5 @@
 using AutoMapper;
 
-using MellaLio.Mobile.Common;
 using MellaLio.Mobile.Helpers;
 using MellaLio.Mobile.Models;
 using MellaLio.Mobile.Models.Mappings;

@@ -1,5 +1,3 @@
-using MellaLio.Mobile.Constants;
-
 namespace MellaLio.Mobile.Models.Api
 {
     /// <summary>
@@ -27,9 +25,6 @@ namespace MellaLio.Mobile.Models.Api
         public bool ShowBehaviorDetail { get; set; }
         public string InterventionsLabel { get; set; }
         public bool ShowInterventionDetail { get; set; }
-        /// <summary>
-        /// Not copied by ToEntity, so it is absent from the local record.
-        /// </summary>
         public bool ShowInterventionAttendance { get; set; }
         public string FlexSessionsLabel { get; set; }
         public bool ShowFlexSessionAttendance { get; set; }

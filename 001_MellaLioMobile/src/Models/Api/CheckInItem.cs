@@ -1,4 +1,3 @@
-using MellaLio.Mobile.Constants;
 using MellaLio.Mobile.Models.Enums;
 
 namespace MellaLio.Mobile.Models.Api

@@ -1,5 +1,3 @@
-using MellaLio.Mobile.Constants;
-
 namespace MellaLio.Mobile.Models.Api
 {
     public class EventCheckInItem : CheckInItem

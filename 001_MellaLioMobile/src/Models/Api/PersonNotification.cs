@@ -1,5 +1,4 @@
 using AutoMapper;
-using MellaLio.Mobile.Models.Local;
 using MellaLio.Mobile.Helpers;
 
 namespace MellaLio.Mobile.Models.Api;

@@ -1,5 +1,4 @@
 using AutoMapper;
-using MellaLio.Mobile.Models.Local;
 
 namespace MellaLio.Mobile.Models.Api;
 

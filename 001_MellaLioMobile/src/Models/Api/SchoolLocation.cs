@@ -16,4 +16,6 @@ public class SchoolLocation
     public int Radius { get; set; }
 
     public bool HasCoordinates { get; set; }
+
+    public string TimeZone { get; set; }
 }

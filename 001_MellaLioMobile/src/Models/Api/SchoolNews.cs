@@ -1,5 +1,4 @@
 using AutoMapper;
-using MellaLio.Mobile.Models.Local;
 using System;
 
 namespace MellaLio.Mobile.Models.Api;

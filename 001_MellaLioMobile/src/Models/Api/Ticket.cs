@@ -1,5 +1,4 @@
 using MellaLio.Mobile.Helpers;
-using MellaLio.Mobile.Models.Local;
 using System;
 using System.Collections.Generic;
 

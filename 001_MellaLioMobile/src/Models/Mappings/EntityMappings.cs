@@ -8,14 +8,14 @@ using PersonBadgeApi = MellaLio.Mobile.Models.Api.PersonBadge;
 using PersonNotificationApi = MellaLio.Mobile.Models.Api.PersonNotification;
 using SchoolApi = MellaLio.Mobile.Models.Api.School;
 using SchoolNewsApi = MellaLio.Mobile.Models.Api.SchoolNews;
-using AppConfigurationEntity = MellaLio.Mobile.Models.School.AppConfiguration;
-using AppMenuItemEntity = MellaLio.Mobile.Models.School.AppMenuItem;
-using EmergencyEntity = MellaLio.Mobile.Models.Person.Emergency;
-using PersonEntity = MellaLio.Mobile.Models.Person.Person;
-using PersonBadgeEntity = MellaLio.Mobile.Models.Person.PersonBadge;
-using PersonNotificationEntity = MellaLio.Mobile.Models.Person.PersonNotification;
-using SchoolEntity = MellaLio.Mobile.Models.School.School;
-using SchoolNewsEntity = MellaLio.Mobile.Models.School.SchoolNews;
+using AppConfigurationEntity = MellaLio.Mobile.Models.AppConfiguration;
+using AppMenuItemEntity = MellaLio.Mobile.Models.AppMenuItem;
+using EmergencyEntity = MellaLio.Mobile.Models.Emergency;
+using PersonEntity = MellaLio.Mobile.Models.Person;
+using PersonBadgeEntity = MellaLio.Mobile.Models.PersonBadge;
+using PersonNotificationEntity = MellaLio.Mobile.Models.PersonNotification;
+using SchoolEntity = MellaLio.Mobile.Models.School;
+using SchoolNewsEntity = MellaLio.Mobile.Models.SchoolNews;
 
 namespace MellaLio.Mobile.Models.Mappings
 {
@@ -57,6 +57,7 @@ namespace MellaLio.Mobile.Models.Mappings
                     ShowBehaviorDetail = api.ShowBehaviorDetail,
                     InterventionsLabel = api.InterventionsLabel,
                     ShowInterventionDetail = api.ShowInterventionDetail,
+                    ShowInterventionAttendance = api.ShowInterventionAttendance,
                     ShowSurveysVoting = api.ShowSurveysVoting,
                     ShowHealthCheckCompletion = api.ShowHealthCheckCompletion,
                     ShowHallPass = api.ShowHallPass,

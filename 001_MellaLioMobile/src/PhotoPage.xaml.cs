@@ -1,0 +1,11 @@
+namespace MellaLio.Mobile;
+
+public partial class PhotoPage : BasePage
+{
+    public PhotoPage(PhotoPageModel vm)
+    {
+        InitializeComponent();
+
+        BindingContext = vm;
+    }
+}

@@ -1,0 +1,185 @@
+// Device stand-in: the phone's screen as text. No native handlers exist here, so the screen is drawn
+// by walking the MAUI element tree; lists are drawn through their item templates, one line an item.
+// Each drawn text remembers its element, so `tap TEXT` and `type FIELD TEXT` find what they name.
+using System.Collections;
+using System.Runtime.CompilerServices;
+using System.Text;
+using Microsoft.Maui.Controls.Internals;
+
+namespace MellaLio.Device;
+
+sealed class Screen
+{
+    /// <summary>Something drawn: its text, its element, and the list item that it belongs to, if any.</summary>
+    public sealed record Spot(string Text, Element Element, ItemsView Owner = null, object Item = null, View ItemRoot = null);
+
+    // Item views are made once an item, so repeated drawing keeps their state (and taps reach the same views).
+    static readonly ConditionalWeakTable<Element, Dictionary<object, View>> ItemViews = new();
+
+    readonly StringBuilder _text = new();
+    public readonly List<Spot> Spots = new();
+    public readonly List<Spot> Fields = new();
+    int _depth;
+    (ItemsView owner, object item, View root) _item;
+    List<string> _line;
+
+    public override string ToString() => _text.ToString();
+
+    public void Page(Page page, string kind = null)
+    {
+        // The title bar: the page's own title view if it has one, else its title.
+        var title = string.IsNullOrWhiteSpace(page.Title) ? page.GetType().Name : page.Title;
+        if (Shell.GetTitleView(page) is View { IsVisible: true } titleView)
+        {
+            _line = new List<string>();
+            Walk(titleView);
+            title = string.Join(" | ", _line);
+            _line = null;
+        }
+        if (kind != null) title = string.IsNullOrWhiteSpace(page.Title) ? kind : $"{kind}: {title}";
+        _text.AppendLine($"== {title} ==");
+        if (page.IsBusy) Add("(busy)", page);
+        foreach (var item in page.ToolbarItems) Add($"[{item.Text}]", item);
+        switch (page)
+        {
+            case ContentPage content:
+                Walk(content.Content);
+                break;
+            case IPageContainer<Page> container when container.CurrentPage != null:
+                Page(container.CurrentPage);
+                break;
+        }
+    }
+
+    public void Tabs(Shell shell)
+    {
+        var sections = shell.CurrentItem?.Items;
+        if (sections == null || sections.Count < 2 || !Shell.GetTabBarIsVisible(shell.CurrentPage ?? (BindableObject)shell)) return;
+        _text.AppendLine("-- tabs: " + string.Join(" | ", sections.Select(s => s == shell.CurrentItem.CurrentItem ? $"[{s.Title}]" : s.Title)));
+    }
+
+    public void Note(string line) => _text.AppendLine(line);
+
+    void Walk(Element element)
+    {
+        if (element is VisualElement { IsVisible: false } || element == null) return;
+        switch (element)
+        {
+            case Label label:
+                Add(label.FormattedText?.ToString() ?? label.Text, label);
+                return;
+            case Button button:
+                Add($"[ {button.Text} ]", button, button.Text);
+                return;
+            case InputView input:
+                var value = input is Entry { IsPassword: true } ? new string('*', input.Text?.Length ?? 0) : input.Text;
+                var placeholder = input is SearchBar search ? search.Placeholder : input.Placeholder;
+                var field = new Spot(placeholder ?? "", input, _item.owner, _item.item, _item.root);
+                Fields.Add(field);
+                Add($"[{placeholder}: {value}_]", input, placeholder ?? "");
+                return;
+            case Picker picker:
+                Add($"[{picker.Title}: {picker.SelectedItem} v]", picker, picker.Title);
+                return;
+            case DatePicker date:
+                Add($"[date: {date.Date:yyyy-MM-dd}]", date);
+                return;
+            case Switch toggle:
+                Add(toggle.IsToggled ? "(on)" : "(off)", toggle);
+                return;
+            case CheckBox check:
+                Add(check.IsChecked ? "[x]" : "[ ]", check);
+                return;
+            case Image { GestureRecognizers.Count: > 0 } image:
+                Add($"[{Picture(image.Source)}]", image);
+                return;
+            case ImageButton button:
+                Add($"[{Picture(button.Source)}]", button);
+                return;
+            case ActivityIndicator { IsRunning: true } busy:
+                Add("(busy)", busy);
+                return;
+            case ItemsView items:
+                Items(items, items.ItemsSource, items.ItemTemplate, items.EmptyView);
+                return;
+            case ListView list:
+                Items(list, list.ItemsSource, list.ItemTemplate, null);
+                return;
+            case SwipeView swipe:
+                Walk(swipe.Content);
+                foreach (var item in swipe.LeftItems.Concat(swipe.RightItems).OfType<SwipeItem>())
+                    Add($"[{item.Text}]", item, item.Text);
+                return;
+        }
+        if (element is Layout && BindableLayout.GetItemsSource(element) != null && element is Layout { Children.Count: > 0 } bound)
+        {
+            foreach (var child in bound.Children.OfType<View>())
+                Item(null, (child as BindableObject).BindingContext, child);
+            return;
+        }
+        foreach (var child in ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>())
+            Walk(child);
+    }
+
+    void Items(Element owner, IEnumerable source, DataTemplate template, object empty)
+    {
+        var items = source?.Cast<object>().ToList() ?? [];
+        if (items.Count == 0)
+        {
+            if (empty is string text) Add(text, owner);
+            else if (empty is View view) Walk(view);
+            return;
+        }
+        var made = ItemViews.GetOrCreateValue(owner);
+        foreach (var item in items)
+        {
+            if (!made.TryGetValue(item, out var view))
+            {
+                var content = (template is DataTemplateSelector selector ? selector.SelectTemplate(item, owner) : template)?.CreateContent();
+                view = content as View ?? (content as ViewCell)?.View ?? new Label { Text = (content as TextCell)?.Text ?? item.ToString() };
+                view.BindingContext = item;
+                view.Parent = owner;
+                made[item] = view;
+            }
+            Item(owner as ItemsView, item, view);
+        }
+    }
+
+    void Item(ItemsView owner, object item, View view)
+    {
+        var outer = (_item, _line);
+        _item = (owner, item, view);
+        _line = new List<string>();
+        _depth++;
+        Walk(view);
+        _depth--;
+        var line = string.Join(" · ", _line);
+        (_item, _line) = outer;
+        if (line.Length > 0) Add(line, view, null, asItem: true);
+    }
+
+    /// <summary>A tappable picture shows as its file name.</summary>
+    static string Picture(ImageSource source) => source switch
+    {
+        FileImageSource file => file.File,
+        UriImageSource uri => uri.Uri?.Segments.LastOrDefault(),
+        FontImageSource font when !IsIcon(font.Glyph ?? "") => font.Glyph,
+        _ => "image"
+    };
+
+    static bool IsIcon(string text) => text.All(c => char.IsWhiteSpace(c) || char.GetUnicodeCategory(c) == System.Globalization.UnicodeCategory.PrivateUse);
+
+    void Add(string shown, Element element, string name = null, bool asItem = false)
+    {
+        if (string.IsNullOrWhiteSpace(shown) || IsIcon(shown)) return;
+        shown = shown.Trim();
+        Spots.Add(new Spot(name ?? shown, element, _item.owner, _item.item, _item.root));
+        if (_line != null && !asItem)
+        {
+            _line.Add(shown.Replace('\n', ' '));
+            return;
+        }
+        var indent = new string(' ', 2 * _depth);
+        _text.AppendLine(indent + (asItem ? "- " : "") + shown.Replace("\n", "\n" + indent));
+    }
+}

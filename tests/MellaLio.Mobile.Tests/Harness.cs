@@ -1,0 +1,68 @@
+// Test harness: a SchoolApi of its own on a free loopback port, and the app started on a fresh
+// phone through the Device stand-in, so a test types the lines a user types and reads the screen.
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using MellaLio.Device;
+
+namespace MellaLio.Mobile.Tests;
+
+/// <summary>The app, MAUI and the Essentials are process-wide: tests that start a phone run one at a time.</summary>
+[CollectionDefinition("Device", DisableParallelization = true)]
+public class DeviceCollection
+{
+}
+
+public sealed class Harness : IDisposable
+{
+    readonly string _folder = Directory.CreateTempSubdirectory("mellalio-").FullName;
+    readonly Process _server;
+    readonly Phone _phone;
+
+    public Harness()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var api = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
+        listener.Stop();
+        Mailbox = Path.Combine(_folder, "mailbox.txt");
+        var start = new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "SchoolApi.dll"), "--urls", api, "--mailbox", Mailbox])
+        {
+            RedirectStandardOutput = true,
+            UseShellExecute = false
+        };
+        _server = Process.Start(start)!;
+        _server.OutputDataReceived += (_, _) => { };
+        _server.BeginOutputReadLine();
+        using var client = new HttpClient();
+        for (var tries = 0; ; tries++)
+        {
+            try
+            {
+                client.GetAsync(api + "/countries").Result.Dispose();
+                break;
+            }
+            catch (AggregateException) when (tries < 150)
+            {
+                Thread.Sleep(100);
+            }
+        }
+        _phone = new Phone(api, Path.Combine(_folder, "phone"));
+        Screen = _phone.Show();
+    }
+
+    /// <summary>The server's mailbox file, where the one-time codes go.</summary>
+    public string Mailbox { get; }
+
+    /// <summary>The screen after the last input.</summary>
+    public string Screen { get; private set; }
+
+    public string Input(string line) => Screen = _phone.Input(line);
+
+    public void Dispose()
+    {
+        _server.Kill(true);
+        _server.WaitForExit();
+        Directory.Delete(_folder, true);
+    }
+}
