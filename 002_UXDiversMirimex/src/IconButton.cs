@@ -11,6 +11,22 @@ public class IconButton : Button
     public static readonly BindableProperty IconFontFamilyProperty = Create(nameof(IconFontFamily), typeof(string), null);
     public static readonly BindableProperty IconFontSizeProperty = Create(nameof(IconFontSize), typeof(double), 14d);
 
+    /// <summary>
+    /// The casing of the button's text, in the kit's names (the same values as MAUI's TextTransform).
+    /// </summary>
+    public enum IconButtonTextTransform
+    {
+        None,
+        Default,
+        Lowercase,
+        Uppercase
+    }
+
+    public static new readonly BindableProperty TextTransformProperty = BindableProperty.Create(nameof(TextTransform), typeof(IconButtonTextTransform), typeof(IconButton),
+        IconButtonTextTransform.Default, propertyChanged: (b, o, n) => ((Button)b).TextTransform = (TextTransform)(int)(IconButtonTextTransform)n);
+
+    public new IconButtonTextTransform TextTransform { get => (IconButtonTextTransform)GetValue(TextTransformProperty); set => SetValue(TextTransformProperty, value); }
+
     static BindableProperty Create(string name, Type type, object defaultValue) =>
         BindableProperty.Create(name, type, typeof(IconButton), defaultValue, propertyChanged: (b, o, n) => ((IconButton)b).UpdateIcon());
 

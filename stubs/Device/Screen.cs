@@ -4,6 +4,7 @@
 using System.Collections;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Windows.Input;
 using Microsoft.Maui.Controls.Internals;
 
 namespace MellaLio.Device;
@@ -69,14 +70,12 @@ sealed class Screen
                 Add(label.FormattedText?.ToString() ?? label.Text, label);
                 return;
             case Button button:
-                Add($"[ {button.Text} ]", button, button.Text);
+                Add(IsIcon(button.Text ?? "") ? button.Text : $"[ {button.Text} ]", button, button.Text);
                 return;
             case InputView input:
                 var value = input is Entry { IsPassword: true } ? new string('*', input.Text?.Length ?? 0) : input.Text;
-                var placeholder = input is SearchBar search ? search.Placeholder : input.Placeholder;
-                var field = new Spot(placeholder ?? "", input, _item.owner, _item.item, _item.root);
-                Fields.Add(field);
-                Add($"[{placeholder}: {value}_]", input, placeholder ?? "");
+                Fields.Add(new Spot(input.Placeholder ?? "", input));
+                Add($"[{input.Placeholder}: {value}_]", input, input.Placeholder ?? "");
                 return;
             case Picker picker:
                 Add($"[{picker.Title}: {picker.SelectedItem} v]", picker, picker.Title);
@@ -169,9 +168,29 @@ sealed class Screen
 
     static bool IsIcon(string text) => text.All(c => char.IsWhiteSpace(c) || char.GetUnicodeCategory(c) == System.Globalization.UnicodeCategory.PrivateUse);
 
+    /// <summary>
+    /// An icon (a glyph of an icon font) is drawn only where it can be tapped, under the name of the
+    /// command that it runs (SettingsCommand shows as [Settings]).
+    /// </summary>
+    static string IconName(Element element)
+    {
+        for (var (e, up) = (element, 0); e != null && up < 3; (e, up) = (e.Parent, up + 1))
+        {
+            var tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+            if (tap == null && e is not Button) continue;
+            var command = tap?.Command ?? ((Button)e).Command;
+            var owner = e.BindingContext;
+            var name = command == null ? null : owner?.GetType().GetProperties()
+                .FirstOrDefault(p => typeof(ICommand).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0 && p.GetValue(owner) == command)?.Name;
+            return $"[{name?.Replace("Command", "") ?? "icon"}]";
+        }
+        return null;
+    }
+
     void Add(string shown, Element element, string name = null, bool asItem = false)
     {
-        if (string.IsNullOrWhiteSpace(shown) || IsIcon(shown)) return;
+        if (!string.IsNullOrWhiteSpace(shown) && IsIcon(shown)) (shown, name) = (IconName(element), null);
+        if (string.IsNullOrWhiteSpace(shown)) return;
         shown = shown.Trim();
         Spots.Add(new Spot(name ?? shown, element, _item.owner, _item.item, _item.root));
         if (_line != null && !asItem)

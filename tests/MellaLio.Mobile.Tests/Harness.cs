@@ -59,6 +59,21 @@ public sealed class Harness : IDisposable
 
     public string Input(string line) => Screen = _phone.Input(line);
 
+    /// <summary>Registers by the e-mailed one-time code, as a new user does; ends on the Home tab.</summary>
+    public string SignIn(string email = "ana.cruz@mlhs.example", string school = "Mella Lio High School", string state = "Texas", string country = "United States")
+    {
+        Input("tap " + country);
+        Input("tap " + state);
+        Input("tap " + school);
+        Input("type School email address " + email);
+        Input("tap Register");
+        Input("type Enter code here " + LastCode());
+        return Input("tap Continue");
+    }
+
+    /// <summary>The last one-time code the server mailed.</summary>
+    public string LastCode() => File.ReadAllLines(Mailbox).Last().Split(' ').Last();
+
     public void Dispose()
     {
         _server.Kill(true);
