@@ -237,6 +237,7 @@ namespace MellaLio.Mobile
 
             contentGrid.RowSpacing = 0.0;
             contentGrid.RowDefinitions.Add(new RowDefinition(new GridLength(45, GridUnitType.Star)));
+            contentGrid.RowDefinitions.Add(new RowDefinition(GridLength.Auto));
             contentGrid.RowDefinitions.Add(new RowDefinition(new GridLength(55, GridUnitType.Star)));
 
             Grid.SetRow(carouselContainer, 0);
@@ -274,7 +275,14 @@ namespace MellaLio.Mobile
             carouselContainer.Children.Add(indicatorView);
             contentGrid.Children.Add(carouselContainer);
 
-            Grid.SetRow(menuList, 1);
+            // The upgrade prompt: shown while the school's current app version is newer than this one.
+            var upgradeButton = new Button { Text = ErrorMessages.AppUpdateRequired().Message, Margin = new Thickness(20, 0, 20, 10) };
+            Grid.SetRow(upgradeButton, 1);
+            upgradeButton.SetBinding(VisualElement.IsVisibleProperty, "ShowVersionWarning");
+            upgradeButton.SetBinding(Button.CommandProperty, "UpgradeCommand");
+            contentGrid.Children.Add(upgradeButton);
+
+            Grid.SetRow(menuList, 2);
             menuList.SetBinding(ItemsView.ItemsSourceProperty, "MenuItems");
             menuList.SetBinding(SelectableItemsView.SelectedItemProperty, new Binding("SelectedMenuItem", BindingMode.TwoWay));
             menuList.SelectionMode = SelectionMode.Single;

@@ -517,6 +517,30 @@ namespace MellaLio.Mobile
             }
         }
 
+        private bool _isInitializing;
+
+        /// <summary>
+        /// A tab switch raises both appearing hooks: the second returns while the first runs, as two
+        /// runs at once would replace the stored school data side by side.
+        /// </summary>
+        private async Task InitializePageOnce()
+        {
+            if (_isInitializing)
+            {
+                return;
+            }
+
+            _isInitializing = true;
+            try
+            {
+                await InitializePage();
+            }
+            finally
+            {
+                _isInitializing = false;
+            }
+        }
+
         /// <summary>
         /// Both appearing hooks rerun the full initialisation, so the dashboard and menu are
         /// rebuilt on every appearance. Because the method is async void, callers do not wait for
@@ -524,14 +548,14 @@ namespace MellaLio.Mobile
         /// </summary>
         public override async void ViewTabIsAppearing()
         {
-            await InitializePage();
+            await InitializePageOnce();
 
             base.ViewTabIsAppearing();
         }
 
         public override async void ViewIsAppearing()
         {
-            await InitializePage();
+            await InitializePageOnce();
         }
 
         public override void ViewIsDisappearing()

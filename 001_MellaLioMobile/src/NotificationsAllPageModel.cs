@@ -25,14 +25,20 @@ public class NotificationsAllPageModel : BasePageModel
         _registrationService = registrationService;
 
         // IsRefreshing is cleared once ForceLoadData returns, including the early return when
-        // there is no internet.
+        // there is no internet. Setting it makes the RefreshView run this command again (the title's
+        // refresh icon); that second run would load alongside the first, so it returns.
         RefreshCommand = new Command(async () =>
         {
+            if (_isLoading)
+                return;
+
+            _isLoading = true;
             IsRefreshing = true;
 
             await ForceLoadData();
 
             IsRefreshing = false;
+            _isLoading = false;
         });
 
         NotificationSelected = new Command<PersonNotificationView>(notification =>
@@ -57,6 +63,8 @@ public class NotificationsAllPageModel : BasePageModel
             NotifyPropertyChanged();
         }
     }
+
+    private bool _isLoading;
 
     private bool _showNotifications;
 

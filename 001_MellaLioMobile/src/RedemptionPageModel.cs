@@ -220,7 +220,7 @@ namespace MellaLio.Mobile
 
                 // Passes true back to the previous page's ReverseInit, which MyRewardsPageModel
                 // treats as a refresh request.
-                CoreMethods.PopPageModel(true);
+                CoreMethods.PopPageModel(data: true);
             }
             else
             {

@@ -467,7 +467,7 @@ namespace MellaLio.Mobile
 
             if (Connectivity.NetworkAccess != NetworkAccess.Internet)
             {
-                await PopupExtension.PopPopupPageModel(CoreMethods, this, ErrorMessages.NoInternet());
+                await PopupExtension.PushPopupPageModel<ErrorAlertPageModel>(CoreMethods, ErrorMessages.NoInternet(), true);
                 return;
             }
 
@@ -488,7 +488,13 @@ namespace MellaLio.Mobile
             else
             {
                 //display error
-                await PopupExtension.PopPopupPageModel(CoreMethods, this, ErrorMessages.OneTimePasswordNotValid());
+                var alert = response switch
+                {
+                    RemoteDataResultTypes.TooManyRegistrations => ErrorMessages.RegistrationsExceeded(),
+                    RemoteDataResultTypes.AppUpdateRequired => ErrorMessages.AppUpdateRequired(),
+                    _ => ErrorMessages.OneTimePasswordNotValid()
+                };
+                await PopupExtension.PushPopupPageModel<ErrorAlertPageModel>(CoreMethods, alert, true);
             }
         }
 
@@ -632,6 +638,7 @@ namespace MellaLio.Mobile
                 // and InitializePage have an object to read from.
                 School = new SchoolRegistrationView();
             }
+            Registration.AuthenticationMethod = School.AuthenticationMethod;
         }
 
         public override void ViewIsAppearing()

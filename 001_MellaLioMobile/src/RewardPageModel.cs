@@ -185,7 +185,7 @@ namespace MellaLio.Mobile
 
                 // MyRewardsPageModel.ReverseInit receives true and runs a forced refresh of points
                 // and rewards.
-                CoreMethods.PopPageModel(true);
+                CoreMethods.PopPageModel(data: true);
             }
             else
             {

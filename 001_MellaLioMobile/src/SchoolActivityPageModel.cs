@@ -55,7 +55,7 @@ namespace MellaLio.Mobile
             CurrentPage.IsBusy = false;
             if (result.Response == RemoteDataResultTypes.Success)
             {
-                CoreMethods.PopPageModel(true, false);
+                CoreMethods.PopPageModel(data: true, animate: false);
             }
             else
             {
@@ -77,7 +77,7 @@ namespace MellaLio.Mobile
             // CancelActivitySignUp returns the result type itself, not a wrapper with a Response.
             if (result == RemoteDataResultTypes.Success)
             {
-                CoreMethods.PopPageModel(true, false);
+                CoreMethods.PopPageModel(data: true, animate: false);
             }
             else
             {

@@ -72,9 +72,10 @@ sealed class MainLoop : SynchronizationContext, IDispatcher, IDispatcherProvider
 
     /// <summary>
     /// Waits until the app is quiet: nothing queued, no request in flight, not busy (for a few seconds at
-    /// most), and no activity for a short while (so that short delays and timers after a navigation have run).
+    /// most), and no activity for a short while (so that short delays and timers after a navigation, such as
+    /// a popup's 300 ms wait before its message, have run).
     /// </summary>
-    public void Idle(Func<bool> busy, int quietMs = 250, int timeoutMs = 20000)
+    public void Idle(Func<bool> busy, int quietMs = 350, int timeoutMs = 20000)
     {
         var watch = Stopwatch.StartNew();
         while (watch.ElapsedMilliseconds < timeoutMs)

@@ -43,9 +43,10 @@ public sealed class Phone
 
     void Start()
     {
-        // A new phone: no popup, toast or Bluetooth refusal of an earlier one (in the same process).
+        // A new phone: no popup, toast, beacon in range or Bluetooth refusal of an earlier one (in the same process).
         Mopups.Services.MopupService.Instance.PopAllAsync(false);
         Shiny.Beacons.BeaconRangingManager.Access = Shiny.AccessState.Available;
+        Shiny.Beacons.BeaconRangingManager.OutOfRange();
         _toastsSeen = Controls.UserDialogs.Maui.UserDialogs.Instance.Toasts.Count;
         var mauiApp = MauiProgram.CreateMauiApp();
         _permissions = new DevicePermissions(Print);
@@ -66,9 +67,12 @@ public sealed class Phone
     /// <summary>Waits until the app is quiet, showing the pages a platform would show meanwhile.</summary>
     void Settle()
     {
-        do _loop.Idle(() => Controls.UserDialogs.Maui.UserDialogs.Instance.IsBusy);
+        do _loop.Idle(() => Controls.UserDialogs.Maui.UserDialogs.Instance.IsBusy || ModelIsBusy());
         while (_loop.Invoke(ShowCurrentContent));
     }
+
+    /// <summary>A page model that is busy (an IsBusy of its own, as a tap's short wait sets) has more to do.</summary>
+    bool ModelIsBusy() => (_window.Page as Shell)?.CurrentPage?.BindingContext is { } model && model.GetType().GetProperty("IsBusy")?.GetValue(model) is true;
 
     /// <summary>
     /// A platform's Shell renderer creates the page of the visible ShellContent (through the window's
@@ -239,7 +243,13 @@ public sealed class Phone
             }
         }
         if (field == null) return $"(no field \"{rest}\"; fields: {string.Join(", ", fields.Select(f => f.Text))})";
-        ((InputView)field.Element).Text = text;
+        if (field.Element is DatePicker date) date.Date = DateTime.Parse(text);
+        else if (field.Element is Picker picker)
+        {
+            if (Find(picker.Items.ToList(), text, item => item) is not { } item) return $"(no item \"{text}\"; items: {string.Join(", ", picker.Items)})";
+            picker.SelectedIndex = picker.Items.IndexOf(item);
+        }
+        else ((InputView)field.Element).Text = text;
         return null;
     }
 

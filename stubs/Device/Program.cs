@@ -16,7 +16,8 @@ var phone = new Phone(api, data);
 Console.WriteLine(phone.Show());
 while (Console.ReadLine() is { } line && line.Trim() != "quit")
 {
-    if (line.Trim().Length == 0) continue;
+    // An empty line looks at the screen again (what timers and replies have changed meanwhile).
+    if (line.Trim().Length == 0) { Console.WriteLine(phone.Show()); continue; }
     // A piped line is shown, as a typed one is.
     if (Console.IsInputRedirected) Console.WriteLine("> " + line.Trim());
     Console.WriteLine(phone.Input(line));

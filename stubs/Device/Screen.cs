@@ -69,6 +69,10 @@ sealed class Screen
             case Label label:
                 Add(label.FormattedText?.ToString() ?? label.Text, label);
                 return;
+            case Button { Text: null or "", ImageSource: not null } icon:
+                // A picture-only button (a close icon) shows as the command that it runs.
+                Add(IconName(icon), icon);
+                return;
             case Button button:
                 Add(IsIcon(button.Text ?? "") ? button.Text : $"[ {button.Text} ]", button, button.Text);
                 return;
@@ -78,9 +82,12 @@ sealed class Screen
                 Add($"[{input.Placeholder}: {value}_]", input, input.Placeholder ?? "");
                 return;
             case Picker picker:
-                Add($"[{picker.Title}: {picker.SelectedItem} v]", picker, picker.Title);
+                // A closed picker shows its choice, then the items that opening it would list.
+                Fields.Add(new Spot(picker.Title ?? "", picker));
+                Add($"[{picker.Title}: {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "")} v] ({string.Join(" | ", picker.Items)})", picker, picker.Title);
                 return;
             case DatePicker date:
+                Fields.Add(new Spot("date", date));
                 Add($"[date: {date.Date:yyyy-MM-dd}]", date);
                 return;
             case Switch toggle:
@@ -97,6 +104,14 @@ sealed class Screen
                 return;
             case ActivityIndicator { IsRunning: true } busy:
                 Add("(busy)", busy);
+                return;
+            case GroupableItemsView { IsGrouped: true, ItemsSource: not null } grouped when grouped.ItemsSource.Cast<object>().Any():
+                // A grouped list: each group's header (not selectable), then its items.
+                foreach (IEnumerable group in grouped.ItemsSource)
+                {
+                    if (grouped.GroupHeaderTemplate != null) Items(grouped, new[] { group }, grouped.GroupHeaderTemplate, null, header: true);
+                    Items(grouped, group, grouped.ItemTemplate, null);
+                }
                 return;
             case ItemsView items:
                 Items(items, items.ItemsSource, items.ItemTemplate, items.EmptyView);
@@ -120,7 +135,7 @@ sealed class Screen
             Walk(child);
     }
 
-    void Items(Element owner, IEnumerable source, DataTemplate template, object empty)
+    void Items(Element owner, IEnumerable source, DataTemplate template, object empty, bool header = false)
     {
         var items = source?.Cast<object>().ToList() ?? [];
         if (items.Count == 0)
@@ -140,7 +155,7 @@ sealed class Screen
                 view.Parent = owner;
                 made[item] = view;
             }
-            Item(owner as ItemsView, item, view);
+            Item(header ? null : owner as ItemsView, item, view);
         }
     }
 
@@ -178,7 +193,7 @@ sealed class Screen
         {
             var tap = (e as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
             if (tap == null && e is not Button) continue;
-            var command = tap?.Command ?? ((Button)e).Command;
+            var command = tap?.Command ?? (e as Button)?.Command;
             var owner = e.BindingContext;
             var name = command == null ? null : owner?.GetType().GetProperties()
                 .FirstOrDefault(p => typeof(ICommand).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0 && p.GetValue(owner) == command)?.Name;

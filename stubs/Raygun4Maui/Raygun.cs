@@ -45,7 +45,7 @@ namespace Raygun4Maui
         public Task SendInBackground(RaygunMessage message)
         {
             var details = message.Details;
-            var data = details.UserCustomData?.Cast<DictionaryEntry>().Select(e => $"{e.Key}={e.Value}");
+            var data = details.UserCustomData?.Keys.Cast<object>().Select(k => $"{k}={details.UserCustomData[k]}");
             Console.WriteLine($"[RAYGUN] {details.Error?.ClassName}: {details.Error?.Message}"
                 + $" (version {details.Version}; tags {string.Join(", ", details.Tags)}; data {string.Join(", ", data ?? [])})");
             return Task.CompletedTask;

@@ -605,8 +605,8 @@ public static class Endpoints
     }
     static IEnumerable<(Session x, SessionDate d)> SessionDates(School s) => s.Sessions.SelectMany(x => x.Dates.Select(d => (x, d)));
     static int FlexCount(School s, string code, DateTime date) => st.PersonsOf(s).Sum(o => o.FlexSignUps.Count(f => f.SessionCode == code && f.Date == date));
-    static bool FlexLimitReached(Person p, Track t, DateTime date, FlexSignUp except = null) =>
-        t.DailySignUpLimit > 0 && p.FlexSignUps.Count(f => f != except && f.Date == date && TrackOf(Sch(p), Sch(p).Sessions.First(x => x.Code == f.SessionCode)).Code == t.Code) >= t.DailySignUpLimit;
+    static bool FlexLimitReached(Person p, Track t, DateTime date, List<FlexSignUp> except = null) =>
+        t.DailySignUpLimit > 0 && p.FlexSignUps.Count(f => except?.Contains(f) != true && f.Date == date && TrackOf(Sch(p), Sch(p).Sessions.First(x => x.Code == f.SessionCode)).Code == t.Code) >= t.DailySignUpLimit;
     static object FlexSignUpW(Person p, FlexSignUp f, bool withSession)
     {
         var s = Sch(p); var x = s.Sessions.First(y => y.Code == f.SessionCode); var d = x.Dates.FirstOrDefault(y => At(y.Day, null) == f.Date);
@@ -675,24 +675,26 @@ public static class Endpoints
             if (date == null || day < Today) return Text($"{x.Name} does not meet on {day:d}");
             if (!WindowOpen(s.FlexSignUp)) return Text("Sign-up is closed right now");
             var track = TrackOf(s, x);
-            FlexSignUp replace = null;
+            var replace = new List<FlexSignUp>();
             if (Api.Int(b, "ReplaceSignUpId") is int rid && rid > 0)
             {
-                replace = p.FlexSignUps.FirstOrDefault(f => f.Id == rid);
-                if (replace == null) return Text("The sign-up to replace was not found");
-                if (replace.IsLocked) return Text($"This sign-up is locked: {replace.LockedReason}");
+                var old = p.FlexSignUps.FirstOrDefault(f => f.Id == rid);
+                if (old == null) return Text("The sign-up to replace was not found");
+                if (old.IsLocked) return Text($"This sign-up is locked: {old.LockedReason}");
+                // An All Dates sign-up is replaced on its later dates too.
+                replace = track.SignUpOption == 1 ? p.FlexSignUps.Where(f => f.SessionCode == old.SessionCode && f.Date >= old.Date && !f.IsLocked).ToList() : [old];
             }
             // All Dates tracks sign up for every later date of the session too.
             var days = track.SignUpOption == 1 ? x.Dates.Select(y => (date: y, day: At(y.Day, null))).Where(y => y.day >= day).ToList() : [(date, day)];
             foreach (var (dt, dy) in days)
             {
-                if (p.FlexSignUps.Any(f => f != replace && f.SessionCode == x.Code && f.Date == dy)) { if (dy == day) return Text($"You are already signed up for {x.Name}"); continue; }
+                if (p.FlexSignUps.Any(f => !replace.Contains(f) && f.SessionCode == x.Code && f.Date == dy)) { if (dy == day) return Text($"You are already signed up for {x.Name}"); continue; }
                 if (dt.DisableSelfSignUp) return Text($"{x.Name} is not open for self sign-up on {dy:d}");
-                if (dt.CapacityLimitNumber is int cap && FlexCount(s, x.Code, dy) - (replace?.SessionCode == x.Code && replace.Date == dy ? 1 : 0) >= cap) return Text($"Sorry, {x.Name} is full on {dy:d}");
+                if (dt.CapacityLimitNumber is int cap && FlexCount(s, x.Code, dy) - replace.Count(f => f.SessionCode == x.Code && f.Date == dy) >= cap) return Text($"Sorry, {x.Name} is full on {dy:d}");
                 if (FlexLimitReached(p, track, dy, replace)) return Text($"You have reached the daily sign-up limit for {track.Name}");
                 if (x.RestrictToClassEnrollment && !x.ClassIds.Intersect(p.ClassIds).Any()) return Text($"{x.Name} is only open to students enrolled in its class");
             }
-            if (replace != null) p.FlexSignUps.Remove(replace);
+            p.FlexSignUps.RemoveAll(replace.Contains);
             foreach (var (_, dy) in days.Where(y => !p.FlexSignUps.Any(f => f.SessionCode == x.Code && f.Date == y.day)))
                 p.FlexSignUps.Add(new FlexSignUp { Id = st.NextId(), SessionCode = x.Code, Date = dy, Type = 1, CreatedBy = 1, CreatedDate = Now });
             return Text($"You are signed up for {x.Name}", 200);

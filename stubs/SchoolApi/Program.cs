@@ -141,6 +141,16 @@ keyed.MapPost("/stub/notifications", async (HttpContext c) =>
     return Results.Json(new { n.Id });
 });
 
+// Stand-in helper: the school starts an emergency (X-Api-Key; body {SchoolCode, Name, StudentMessage, IsDrill}); its start moves the change date.
+keyed.MapPost("/stub/emergency", async (HttpContext c) =>
+{
+    var b = await Api.Body(c.Request);
+    var s = store.FindSchool(Api.Str(b, "SchoolCode"));
+    if (s == null) return Results.NotFound();
+    s.Emergency = new Emergency { Id = store.NextId(), Name = Api.Str(b, "Name"), StudentMessage = Api.Str(b, "StudentMessage"), IsDrill = b?["IsDrill"]?.GetValue<bool>() ?? false, StartDateTime = DateTime.UtcNow };
+    return Results.Json(new { s.Emergency.Id });
+});
+
 (School, IResult) TokenSchool(HttpContext c, JsonNode b)
 {
     var s = store.FindSchool(c.Request.Headers["X-School-Key"].ToString());

@@ -72,6 +72,13 @@ namespace Shiny.Beacons
             }
         }
 
+        /// <summary>The radio hears no beacon any more (a new phone in the same process).</summary>
+        public static void OutOfRange()
+        {
+            lock (inRange)
+                inRange.Clear();
+        }
+
         public Task<AccessState> RequestAccess() => Task.FromResult(Access);
 
         public IObservable<Beacon> WhenBeaconRanged(BeaconRegion region) =>

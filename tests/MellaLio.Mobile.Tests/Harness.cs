@@ -17,16 +17,17 @@ public sealed class Harness : IDisposable
 {
     readonly string _folder = Directory.CreateTempSubdirectory("mellalio-").FullName;
     readonly Process _server;
-    readonly Phone _phone;
+    Phone _phone;
 
-    public Harness()
+    /// <param name="seed">A seed file for the server instead of its own seed.json.</param>
+    public Harness(string seed = null)
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
-        var api = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
+        var api = Api = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
         listener.Stop();
         Mailbox = Path.Combine(_folder, "mailbox.txt");
-        var start = new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "SchoolApi.dll"), "--urls", api, "--mailbox", Mailbox])
+        var start = new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "SchoolApi.dll"), "--urls", api, "--mailbox", Mailbox, .. seed == null ? Array.Empty<string>() : ["--seed", seed]])
         {
             RedirectStandardOutput = true,
             UseShellExecute = false
@@ -51,6 +52,9 @@ public sealed class Harness : IDisposable
         Screen = _phone.Show();
     }
 
+    /// <summary>The server's address, for what another student's phone does meanwhile.</summary>
+    public string Api { get; }
+
     /// <summary>The server's mailbox file, where the one-time codes go.</summary>
     public string Mailbox { get; }
 
@@ -69,6 +73,13 @@ public sealed class Harness : IDisposable
         Input("tap Register");
         Input("type Enter code here " + LastCode());
         return Input("tap Continue");
+    }
+
+    /// <summary>Closes the app and starts it again on what the phone kept.</summary>
+    public string Restart()
+    {
+        _phone = new Phone(Api, Path.Combine(_folder, "phone"));
+        return Screen = _phone.Show();
     }
 
     /// <summary>The last one-time code the server mailed.</summary>

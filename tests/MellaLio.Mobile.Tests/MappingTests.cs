@@ -70,7 +70,7 @@ public class MappingTests
     /// <summary>
     /// The server's side of the wire: answers each path with its JSON and keeps the last body sent.
     /// </summary>
-    private class ServerAnswers(Dictionary<string, string> answers) : IClient
+    internal class ServerAnswers(Dictionary<string, string> answers) : IClient
     {
         public object Sent;
 

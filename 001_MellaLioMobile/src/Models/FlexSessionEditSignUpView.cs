@@ -24,12 +24,4 @@ public class FlexSessionEditSignUpView
     public int SignUpId { get; set; }
     public int? ReplaceSignUpId { get; set; }
     public SignUpOptions SignUpOption { get; set; }
-
-    /// <summary>
-    /// The sign-up options under the names the sign-up confirmation uses.
-    /// </summary>
-    public static class SignUpOptionType
-    {
-        public const SignUpOptions RequestCurrentDateOnly = SignUpOptions.SingleDate;
-    }
 }
