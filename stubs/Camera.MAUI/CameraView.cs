@@ -30,18 +30,22 @@ namespace Camera.MAUI
         /// <summary>Shows every started camera a QR code that holds the text.</summary>
         public static void Scan(string text)
         {
-            var matrix = new QRCodeWriter().encode(text, global::ZXing.BarcodeFormat.QR_CODE, 200, 200);
-            var pixels = new byte[matrix.Width * matrix.Height];
-            for (int y = 0; y < matrix.Height; y++)
-                for (int x = 0; x < matrix.Width; x++)
-                    pixels[y * matrix.Width + x] = matrix[x, y] ? (byte)0 : (byte)255;
-            var frame = new RGBLuminanceSource(pixels, matrix.Width, matrix.Height, RGBLuminanceSource.BitmapFormat.Gray8);
-
+            var frame = Frame(new QRCodeWriter().encode(text, global::ZXing.BarcodeFormat.QR_CODE, 200, 200));
             CameraView[] views;
             lock (started)
                 views = started.Select(r => r.TryGetTarget(out var v) ? v : null).Where(v => v != null).ToArray();
             foreach (var view in views)
                 view.Detect(frame);
+        }
+
+        /// <summary>What the camera sees of a printed code: black modules on white.</summary>
+        public static LuminanceSource Frame(BitMatrix matrix)
+        {
+            var pixels = new byte[matrix.Width * matrix.Height];
+            for (int y = 0; y < matrix.Height; y++)
+                for (int x = 0; x < matrix.Width; x++)
+                    pixels[y * matrix.Width + x] = matrix[x, y] ? (byte)0 : (byte)255;
+            return new RGBLuminanceSource(pixels, matrix.Width, matrix.Height, RGBLuminanceSource.BitmapFormat.Gray8);
         }
 
         public Task StartCameraAsync()
@@ -91,7 +95,8 @@ namespace Camera.MAUI
 
     public enum BarcodeFormat
     {
-        QR_CODE
+        QR_CODE,
+        CODE_128
     }
 
     public class BarcodeDecodeOptions

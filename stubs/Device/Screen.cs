@@ -96,6 +96,11 @@ sealed class Screen
             case CheckBox check:
                 Add(check.IsChecked ? "[x]" : "[ ]", check);
                 return;
+            case Camera.MAUI.BarcodeImage { Matrix: { } matrix } code:
+                // A barcode shows as what a reader finds in its matrix: the format, the size and the text.
+                var read = new ZXing.BarcodeReaderGeneric().Decode(Camera.MAUI.CameraView.Frame(matrix));
+                Add($"[{read?.BarcodeFormat.ToString() ?? "unreadable"} {matrix.Width}x{matrix.Height}: {read?.Text}]", code);
+                return;
             case Image { GestureRecognizers.Count: > 0 } image:
                 Add($"[{Picture(image.Source)}]", image);
                 return;

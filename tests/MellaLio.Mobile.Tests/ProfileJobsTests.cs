@@ -18,8 +18,14 @@ public class ProfileJobsTests
 
         var id = phone.Input("tab My ID");
         Assert.Contains("Grade: 10th Grade (2026-2027)", id);
-        Assert.Contains("- # 100234", id);
-        Assert.Contains("- Texas ID # TX-55501", id);
+        // Each code shows as what a reader finds in it (the Device reads the code's matrix); QR Code and Barcode switch them.
+        Assert.Contains("- [CODE_128 250x60: 100234] · # 100234", id);
+        Assert.Contains("- [CODE_128 250x60: TX-55501] · Texas ID # TX-55501", id);
+        var qr = phone.Input("tap QR Code");
+        Assert.Contains("- [QR_CODE 150x150: 100234] · # 100234", qr);
+        Assert.Contains("- [QR_CODE 150x150: TX-55501] · Texas ID # TX-55501", qr);
+        Assert.DoesNotContain("CODE_128", qr);
+        Assert.DoesNotContain("QR_CODE", phone.Input("tap Barcode"));
 
         // A plain badge opens its own page; the Discounts badge opens the discount list, expired ones left out.
         Assert.Contains("== ← | Honor Roll", phone.Input("tap Honor Roll"));
@@ -84,8 +90,8 @@ public class ProfileJobsTests
         Assert.Contains("== ← | Completed ==", phone.Input("tap Student Council Election"));
 
         var id = phone.Input("tab My ID");
-        Assert.Contains("- # 100567", id);
-        Assert.Contains("- Texas ID # TX-55502", id);
+        Assert.Contains("- [CODE_128 250x60: 100567] · # 100567", id);
+        Assert.Contains("- [CODE_128 250x60: TX-55502] · Texas ID # TX-55502", id);
         Assert.DoesNotContain("Honor Roll", id);
         Assert.Contains("== ← | No Privileges", phone.Input("tap No Privileges"));
         phone.Input("back");
@@ -140,7 +146,7 @@ public class ProfileJobsTests
         Assert.DoesNotContain("== ← | On Time", phone.Input("tap On Time"));
 
         var id = phone.Input("tab My ID");
-        Assert.Contains("- # 300001", id);
+        Assert.Contains("- [CODE_128 250x60: 300001] · # 300001", id);
         Assert.DoesNotContain(" ID # ", id);
     }
 }
