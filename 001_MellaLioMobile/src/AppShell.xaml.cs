@@ -16,7 +16,11 @@ public partial class AppShell : Shell
 
     protected override bool OnBackButtonPressed()
     {
-        ShellNavigate("..", null, true);
+        // A page whose back behavior has a command of its own goes back through it.
+        if (CurrentPage is { } page && GetBackButtonBehavior(page)?.Command is { } back)
+            back.Execute(null);
+        else
+            ShellNavigate("..", null, true);
         // True marks the back press handled, so the platform does not pop or close by itself.
         return true;
     }

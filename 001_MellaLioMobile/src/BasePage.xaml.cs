@@ -119,7 +119,11 @@ public partial class BasePage : ContentPage
         {
             try
             {
-                CoreMethods.PopPageModel(modal: false, animate: true);
+                // A page whose back behavior has a command of its own goes back through it.
+                if (Shell.GetBackButtonBehavior(this)?.Command is { } back)
+                    back.Execute(null);
+                else
+                    CoreMethods.PopPageModel(modal: false, animate: true);
             }
             catch (Exception)
             {

@@ -43,7 +43,7 @@ public class MyRedemptionsPageModel : BasePageModel
         // from here returned true.
         BackButtonCommand = new Command(() =>
         {
-            CoreMethods.PopPageModel(_refreshPoints);
+            CoreMethods.PopPageModel(data: _refreshPoints);
         });
     }
 

@@ -97,6 +97,11 @@ public class FlexJobsTests
         mine = phone.Input("tap Cancel");
         Assert.DoesNotContain("Quiet Study Hall · Academic · " + DateTime.Today.ToShortDateString(), mine);
 
+        // A place that is only a text shows, and opens no map.
+        Assert.Contains("Room 210", phone.Input("tap Math Help Desk"));
+        Assert.DoesNotContain("[map]", phone.Input("tap Room 210"));
+        phone.Input("back");
+
         var locked = phone.Input("tap Finals review");
         Assert.Contains("Assigned by your counselor", locked);
         Assert.DoesNotContain("Cancel Sign Up", locked);

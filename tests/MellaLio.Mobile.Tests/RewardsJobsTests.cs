@@ -54,15 +54,21 @@ public class RewardsJobsTests
         Assert.Contains("130 points available", phone.Input("tab Rewards"));
         Assert.Contains("100 points available", phone.Input("tap ↻"));
 
-        phone.Input("tap Homework Pass");
-        phone.Input("tap Redeem Reward");
-        Assert.Contains("50 points available", phone.Input("tap Redeem"));
-        phone.Input("tap Redemptions");
-        phone.Input("tap Homework Pass");
-        Assert.Contains("Do you want to cancel this reward?", phone.Input("tap Cancel Redemption"));
-        Assert.DoesNotContain("Homework Pass", phone.Input("tap Cancel"));
-        phone.Input("back");
-        Assert.Contains("100 points available", phone.Input("tap ↻"));
+        void RedeemThenCancel()
+        {
+            phone.Input("tap Homework Pass");
+            phone.Input("tap Redeem Reward");
+            Assert.Contains("50 points available", phone.Input("tap Redeem"));
+            phone.Input("tap Redemptions");
+            phone.Input("tap Homework Pass");
+            Assert.Contains("Do you want to cancel this reward?", phone.Input("tap Cancel Redemption"));
+            Assert.DoesNotContain("Homework Pass", phone.Input("tap Cancel"));
+        }
+        // Leaving My Redemptions after a cancel, by the phone's back or the page's ←, shows the points given back.
+        RedeemThenCancel();
+        Assert.Contains("100 points available", phone.Input("back"));
+        RedeemThenCancel();
+        Assert.Contains("100 points available", phone.Input("tap ←"));
     }
 
     [Fact]
