@@ -216,6 +216,10 @@ public class BeaconFinderPageModel : BasePageModel
     {
         // Ends any running scan so its callbacks stop updating this page, then cancels a pending
         // location lookup if it is not already cancelled.
+        if (this._scanner != null)
+        {
+            UserDialogs.Instance.HideHud();
+        }
         this._scanner?.Dispose();
         this._scanner = null;
         
