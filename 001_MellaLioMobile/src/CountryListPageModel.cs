@@ -188,6 +188,7 @@ namespace MellaLio.Mobile
             }
             catch (Exception)
             {
+                await CoreMethods.HideActivityIndicator();
                 await CoreMethods.PushPopupPageModel<ErrorAlertPageModel>(ErrorMessages.NotAvailable());
             }
             finally
