@@ -220,9 +220,10 @@ public class FlexSessionSignUpPageModel : BasePageModel
         }
 
         CurrentPage.IsBusy = true;
-        // This path passes only the sign-up date, unlike ReplaceCommand, which also passes Id and
-        // the track code.
-        CoreMethods.PushPageModel<FlexSessionSignUpReplacePageModel>(new FlexSessionSignUpDateView(SignUp.SignUpDate));
+        // Like ReplaceCommand, this path passes the sign-up date, Id and the track code.
+        var signUpView = new FlexSessionSignUpView(SignUp.SignUpDate, SignUp.Id);
+        signUpView.SessionTrackCode = SignUp.SessionTrackCode;
+        CoreMethods.PushPageModel<FlexSessionSignUpReplacePageModel>(signUpView);
         CurrentPage.IsBusy = false;
     }
 
