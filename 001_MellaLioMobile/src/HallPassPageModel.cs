@@ -25,9 +25,12 @@ public class HallPassPageModel : BasePageModel
 
 		// Returning true keeps this one-second dispatcher timer repeating for the life of the page
 		// model. It uses local time, unlike the UTC pass timers.
+		var weakModel = new WeakReference<HallPassPageModel>(this);
 		Application.Current.Dispatcher.StartTimer(TimeSpan.FromSeconds(1), () =>
 		{
-			CurrentDateTime = DateTime.Now;
+			if (!weakModel.TryGetTarget(out var model)) return false;
+
+			model.CurrentDateTime = DateTime.Now;
 
 			return true;
 		});
@@ -517,9 +520,14 @@ public class HallPassPageModel : BasePageModel
 			// passed. The overdue count-up then starts at the current moment.
 			if (remainTime.TotalMilliseconds < 0 || remainTime.TotalMilliseconds < 1000)
 			{
-				StopCountDownTimer();
+				countDownTimer.Enabled = false;
 
-				DisplayExpiredHallPass();
+				MainThread.BeginInvokeOnMainThread(() =>
+				{
+					StopCountDownTimer();
+
+					DisplayExpiredHallPass();
+				});
 			}
 		}
 	}
@@ -730,6 +738,7 @@ public class HallPassPageModel : BasePageModel
 		}
 		catch (Exception exception)
 		{
+			await PopupExtension.PushPopupPageModel<ErrorAlertPageModel>(CoreMethods, ErrorMessages.GeneralError());
 			return;
 		}
 		finally
