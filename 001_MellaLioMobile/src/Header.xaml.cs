@@ -65,21 +65,21 @@ namespace MellaLio.Mobile
         }
 
         /// <summary>
-        /// The declaring type here is BasePage, not Header, and the change handler casts the
-        /// bindable to BasePage.
+        /// The declaring type here is Header, and the change handler casts the bindable to
+        /// Header.
         /// </summary>
         public static readonly BindableProperty ShowBackButtonProperty = BindableProperty.Create
             (
                 nameof(ShowBackButton),
                 typeof(bool),
-                typeof(BasePage),
+                typeof(Header),
                 propertyChanged: (bindable, oldValue, newValue) =>
                 {
                     // The new value is applied directly to the header's back button frame, so
                     // visibility follows the property without a binding.
                     if (newValue is bool show)
                     {
-                        (bindable as BasePage).Header.BackButtonFrame.IsVisible = show;
+                        ((Header)bindable).BackButtonFrame.IsVisible = show;
                     }
                 }
             );
