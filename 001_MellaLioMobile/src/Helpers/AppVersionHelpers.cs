@@ -2,9 +2,9 @@ namespace MellaLio.Mobile.Helpers;
 public class AppVersionHelpers
 {
     /// <summary>
-    /// Returns true only when currentVersion is higher than appVersion. The dots are removed and
-    /// the rest is compared as integers, so "2.3.1" becomes 231 and "2.3.0" becomes 230, and that
-    /// pair needs an upgrade. An empty or null currentVersion never asks for an upgrade.
+    /// Returns true only when currentVersion is higher than appVersion. The dot-separated segments
+    /// are compared as integers one by one, missing segments counting as 0, so "2.3.1" is higher than
+    /// "2.3.0", and that pair needs an upgrade. An empty or null currentVersion never asks for an upgrade.
     /// </summary>
     public static bool NeedAppUpgrade(string currentVersion, string appVersion)
     {
@@ -13,12 +13,18 @@ public class AppVersionHelpers
             return false;
         }
 
-        var currentVersionNumber = Convert.ToInt32(currentVersion.Replace(".", ""));
-        var appVersionNumber = Convert.ToInt32(appVersion.Replace(".", ""));
+        var currentParts = currentVersion.Split('.');
+        var appParts = appVersion.Split('.');
 
-        if (currentVersionNumber > appVersionNumber)
+        for (var i = 0; i < System.Math.Max(currentParts.Length, appParts.Length); i++)
         {
-            return true;
+            var currentVersionNumber = i < currentParts.Length ? Convert.ToInt32(currentParts[i]) : 0;
+            var appVersionNumber = i < appParts.Length ? Convert.ToInt32(appParts[i]) : 0;
+
+            if (currentVersionNumber != appVersionNumber)
+            {
+                return currentVersionNumber > appVersionNumber;
+            }
         }
 
         return false;
