@@ -45,7 +45,7 @@ public class Settings
     private const string RegistrationIdKey = "registrationid_key";
     private const string RegistrationRequiredKey = "registrationrequired_key";
     private const string IsNewUserKey = "is_new_user_key";
-    private const string ApiAuthorizationCodeKey = "api_key";
+    private const string ApiAuthorizationCodeKey = "api_authorization_code_key";
     private const string ApiKeyValue = "api_key";
     private const string AccessTokenKey = "access_token_key";
     private const string SchoolCodeKey = "school_code_key";
@@ -89,8 +89,8 @@ public class Settings
     }
     public static string ApiAuthorizationCode
     {
-        get => Preferences.Get(ApiKeyValue, ApiAuthorizationCodeKeyDefault);
-        set => Preferences.Set(ApiKeyValue, value);
+        get => Preferences.Get(ApiAuthorizationCodeKey, ApiAuthorizationCodeKeyDefault);
+        set => Preferences.Set(ApiAuthorizationCodeKey, value);
     }
     public static string ApiKey
     {
