@@ -43,10 +43,12 @@ namespace MellaLio.Mobile
                         SequenceNumber = index + 1
                     });
                 LeaderboardItems = new ObservableCollection<LeaderboardView>(leaderboardItems);
+                ShowDefault = false;
                 ShowLeaderboard = true;
             }
             else
             {
+                ShowLeaderboard = false;
                 ShowDefault = true;
             }
         }
