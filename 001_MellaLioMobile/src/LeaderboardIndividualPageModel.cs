@@ -42,9 +42,11 @@ namespace MellaLio.Mobile
                     });
                 LeaderboardItems = new ObservableCollection<LeaderboardView>(leaderboardItems);
                 ShowLeaderboard = true;
+                ShowDefault = false;
             }
             else
             {
+                ShowLeaderboard = false;
                 ShowDefault = true;
             }
         }
