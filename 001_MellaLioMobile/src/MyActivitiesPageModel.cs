@@ -27,8 +27,8 @@ public class MyActivitiesPageModel : BasePageModel
     ICommand _signUpsCommand;
 
     /// <summary>
-    /// With no activities only ShowDefault is set. ShowActivities and ShowDefault are only ever set
-    /// to true here, and ActivitiesGrouped keeps its previous groups on the empty path.
+    /// With no activities only ShowDefault is true. ShowActivities and ShowDefault are never both
+    /// true, and ActivitiesGrouped keeps its previous groups on the empty path.
     /// </summary>
     void DisplayActivities(List<ActivityView> activities = null)
     {
@@ -45,10 +45,12 @@ public class MyActivitiesPageModel : BasePageModel
                 .Select(activityGroup => new Grouping<string, ActivityView>(activityGroup.Key, activityGroup));
 
             ActivitiesGrouped = new ObservableCollection<Grouping<string, ActivityView>>(activitiesGrouped);
+            ShowDefault = false;
             ShowActivities = true;
         }
         else
         {
+            ShowActivities = false;
             ShowDefault = true;
         }
     }
