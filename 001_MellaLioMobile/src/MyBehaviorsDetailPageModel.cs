@@ -160,6 +160,7 @@ namespace MellaLio.Mobile
             }
             catch (Exception)
             {
+                await CoreMethods.PushPopupPageModel<ErrorAlertPageModel>(ErrorMessages.GeneralError(), true);
             }
             finally
             {
