@@ -143,9 +143,13 @@ public class MyEventsPageModel : BasePageModel
             EventsGrouped = new ObservableCollection<Grouping<string, EventAttendeeSummaryView>>(queryEvents);
 
             ShowEvents = true;
+            ShowDefault = false;
         }
         else
+        {
+            ShowEvents = false;
             ShowDefault = true;
+        }
     }
 
     public EventAttendeeSummaryView SelectedEvent
