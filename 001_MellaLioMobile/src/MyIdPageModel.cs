@@ -468,6 +468,11 @@ public class MyIdPageModel : BasePageModel
     {
         await GetConfiguration();
 
+        if (Configuration.IsNull())
+        {
+            return;
+        }
+
         // This only replaces an existing PrimaryColor resource and never adds the key.
         if (Application.Current.Resources.ContainsKey("PrimaryColor"))
         {
