@@ -55,7 +55,7 @@ public class MyPollsPageModel : BasePageModel
     }
     
     /// <summary>
-    /// Null or empty input leaves Polls unchanged and only sets ShowDefault. Otherwise items are
+    /// Null or empty input leaves Polls unchanged and shows only the default view. Otherwise items are
     /// ordered by StatusDisplay. Within the same StatusDisplay, the greatest IsValidTo comes first.
     /// </summary>
     private void DisplayPolls(List<PollInvitationView> invitations = null)
@@ -64,9 +64,13 @@ public class MyPollsPageModel : BasePageModel
         {
             Polls = new ObservableCollection<PollInvitationView>(invitations.OrderBy(x => x.StatusDisplay).ThenByDescending(x => x.IsValidTo));
             ShowPolls = true;
+            ShowDefault = false;
         }
         else
+        {
+            ShowPolls = false;
             ShowDefault = true;
+        }
     }
 
     #region Load Data
