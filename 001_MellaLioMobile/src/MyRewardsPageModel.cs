@@ -457,8 +457,11 @@ namespace MellaLio.Mobile
             }
 
             // requireCheck bypasses the 10-minute throttle, so a pull-to-refresh always fetches
-            // points.
-            await GetRemotePointsUpdate(true);
+            // points when the configuration shows them.
+            if (!Configuration.IsNull() && Configuration.ShowPoints)
+            {
+                await GetRemotePointsUpdate(true);
+            }
 
             await LoadData();
         }
