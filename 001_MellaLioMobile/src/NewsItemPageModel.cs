@@ -250,7 +250,14 @@ public class NewsItemPageModel : BasePageModel
     public override async void ViewIsAppearing()
     {
         // The item is loaded before base.ViewIsAppearing runs.
-        await InitializePage();
+        try
+        {
+            await InitializePage();
+        }
+        catch (Exception)
+        {
+            // ignored
+        }
 
         base.ViewIsAppearing();
     }
