@@ -177,10 +177,12 @@ public class NotificationsAllPageModel : BasePageModel
                 notifications.OrderByDescending(x => x.CreatedDate));
 
             ShowNotifications = true;
+            ShowDefault = false;
         }
         else
         {
             ShowDefault = true;
+            ShowNotifications = false;
         }
     }
 
