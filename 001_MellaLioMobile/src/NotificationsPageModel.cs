@@ -169,9 +169,11 @@ public class NotificationsPageModel : BasePageModel
                 notifications.OrderByDescending(x=> x.CreatedDate));
 
             ShowNotifications = true;
+            ShowDefault = false;
         }
         else
         {
+            ShowNotifications = false;
             ShowDefault = true;
         }
     }
