@@ -369,6 +369,8 @@ namespace MellaLio.Mobile
             }
             catch (Exception)
             {
+                CurrentPage.IsBusy = false;
+                await DisplayErrorAlert();
             }
         }
 
@@ -387,7 +389,7 @@ namespace MellaLio.Mobile
                     {
                         await PopupExtension.PushPopupPageModel<ErrorAlertPageModel>(CoreMethods, ErrorMessages.Unauthorized(), true);
                         await this._registrationService.ResetSchoolRegistration(this);
-                        break;
+                        return;
                     }
                 case RemoteDataResultTypes.AppUpdateRequired:
                     {
@@ -397,12 +399,12 @@ namespace MellaLio.Mobile
                 case RemoteDataResultTypes.Error:
                     {
                         await PopupExtension.PushPopupPageModel<ErrorAlertPageModel>(CoreMethods, ErrorMessages.GeneralError(), true);
-                        break;
+                        return;
                     }
             }
 
-            // Every person-lookup result reaches this line, including the error cases above, so
-            // the shell replaces this page whatever was returned.
+            // Results other than Unauthorized and Error reach this line, and the shell then
+            // replaces this page.
             Application.Current.MainPage = new AppShell();
             return;
         }
