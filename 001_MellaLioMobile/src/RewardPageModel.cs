@@ -36,8 +36,13 @@ namespace MellaLio.Mobile
             LinkCommand = new Command(
                 async () =>
                 {
-                    // new Uri throws for a null, relative or malformed RewardLink.
-                    await Browser.OpenAsync(new Uri(RewardItem.RewardLink));
+                    // A null, relative or malformed RewardLink is not opened.
+                    if (!Uri.TryCreate(RewardItem.RewardLink, UriKind.Absolute, out var uri))
+                    {
+                        return;
+                    }
+
+                    await Browser.OpenAsync(uri);
                 });
 
             RedeemCommand = new Command(
