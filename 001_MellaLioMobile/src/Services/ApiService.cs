@@ -67,7 +67,7 @@ public class ApiService : IApiService
 	public async Task<RemoteResponse<T>> TokenGetItemAsync<T>(Uri uri)
 		where T : class
 	{
-		return await ProcessGetItemRequest<T>(uri)
+		return await ProcessTokenGetItemRequest<T>(uri)
 			.ConfigureAwait(false);
 	}
 
@@ -195,7 +195,7 @@ public class ApiService : IApiService
 	public async Task<RemoteResponse<T>> TokenGetItemsAsync<T>(Uri uri)
 		where T : class
 	{
-		return await ProcessGetItemsRequest<T>(uri)
+		return await ProcessTokenGetItemsRequest<T>(uri)
 			.ConfigureAwait(false);
 	}
 
