@@ -90,13 +90,20 @@ namespace MellaLio.Mobile.Services
 
             // A failing status is expected to carry a JSON body whose Value field holds the
             // message.
-            var errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
-                                        .ConfigureAwait(continueOnCapturedContext: false); ;
+            ErrorValue errorObject = null;
+            try
+            {
+                errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
+                                        .ConfigureAwait(continueOnCapturedContext: false);
+            }
+            catch (JsonException)
+            {
+            }
 
             return new RemoteResponse<T>
             {
                 StatusCode = response.StatusCode,
-                ErrorMessage = errorObject.Value
+                ErrorMessage = errorObject?.Value
             };
         }
 
@@ -123,13 +130,20 @@ namespace MellaLio.Mobile.Services
                 };
             }
 
-            var errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
+            ErrorValue errorObject = null;
+            try
+            {
+                errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
                                         .ConfigureAwait(continueOnCapturedContext: false);
+            }
+            catch (JsonException)
+            {
+            }
 
             return new RemoteResponse<int>
             {
                 StatusCode = response.StatusCode,
-                ErrorMessage = errorObject.Value
+                ErrorMessage = errorObject?.Value
             };
         }
 
@@ -163,13 +177,20 @@ namespace MellaLio.Mobile.Services
             rawResponse = await response.Content.ReadAsStringAsync()
                                                     .ConfigureAwait(continueOnCapturedContext: false);
 
-            var errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
-                                        .ConfigureAwait(continueOnCapturedContext: false); ;
+            ErrorValue errorObject = null;
+            try
+            {
+                errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
+                                        .ConfigureAwait(continueOnCapturedContext: false);
+            }
+            catch (JsonException)
+            {
+            }
 
             return new RemoteResponse<string>
             {
                 StatusCode = response.StatusCode,
-                ErrorMessage = errorObject.Value
+                ErrorMessage = errorObject?.Value
             };
         }
 
@@ -196,13 +217,20 @@ namespace MellaLio.Mobile.Services
                 };
             }
 
-            var errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
-                                        .ConfigureAwait(continueOnCapturedContext: false); ;
+            ErrorValue errorObject = null;
+            try
+            {
+                errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
+                                        .ConfigureAwait(continueOnCapturedContext: false);
+            }
+            catch (JsonException)
+            {
+            }
 
             return new RemoteResponse<T>
             {
                 StatusCode = response.StatusCode,
-                ErrorMessage = errorObject.Value
+                ErrorMessage = errorObject?.Value
             };
         }
 
@@ -226,13 +254,20 @@ namespace MellaLio.Mobile.Services
                 };
             }
 
-            var errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
-                                        .ConfigureAwait(continueOnCapturedContext: false); ;
+            ErrorValue errorObject = null;
+            try
+            {
+                errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
+                                        .ConfigureAwait(continueOnCapturedContext: false);
+            }
+            catch (JsonException)
+            {
+            }
 
             return new RemoteResponse<T>
             {
                 StatusCode = response.StatusCode,
-                ErrorMessage = errorObject.Value
+                ErrorMessage = errorObject?.Value
             };
         }
     }
