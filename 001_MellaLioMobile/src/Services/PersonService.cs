@@ -1920,7 +1920,7 @@ public class PersonService : IPersonService
                 }
                 else
                 {
-                    var result = new RemoteDataResult<FlexSessionPersonSignUpDateView> { Item = new() };
+                    var result = new RemoteDataResult<FlexSessionPersonSignUpDateView> { Items = [] };
                     switch (response.StatusCode)
                     {
                         case HttpStatusCode.Unauthorized:
@@ -1940,7 +1940,7 @@ public class PersonService : IPersonService
         }
         catch (Exception ex)
         {
-            return new RemoteDataResult<FlexSessionPersonSignUpDateView> { Response = RemoteDataResultTypes.Error, Item = new() };
+            return new RemoteDataResult<FlexSessionPersonSignUpDateView> { Response = RemoteDataResultTypes.Error, Items = [] };
         }
     }
 
