@@ -64,7 +64,7 @@ public class SchoolService : ISchoolService
                 // so the saved setting and the live theme always match. Color.FromArgb reads the
                 // code as a hex colour string.
                 Settings.ThemeColor = configuration.ThemeColorCode;
-                Application.Current.Resources["ThemeColor"] = Color.FromArgb(Helpers.Settings.ThemeColor);
+                await MainThread.InvokeOnMainThreadAsync(() => Application.Current.Resources["ThemeColor"] = Color.FromArgb(Helpers.Settings.ThemeColor)).ConfigureAwait(false);
                 // The change date is written last, so it moves forward only when every write above
                 // has finished. If a write throws, the catch returns Error and the date keeps its
                 // earlier value. Tables that were already cleared stay cleared.
