@@ -716,6 +716,14 @@ public class CalendarDayLabel : Label
 				BindingContextInternal = null;
 			}
 		}
+		else if (BindingContextInternal is null && BindingContext is CalendarDay attachedDay)
+		{
+			// Reattached with the same day: follow it again and refresh from its current flags.
+			BindingContextInternal = attachedDay;
+			UpdateBackgroundColor(attachedDay);
+			UpdateCornerRadius(attachedDay);
+			UpdateTextColor(attachedDay);
+		}
 
 		base.OnParentChanged();
 	}
