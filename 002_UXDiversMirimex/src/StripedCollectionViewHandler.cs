@@ -60,11 +60,11 @@ namespace UXDivers.Mirimex
 				return;
 			}
 
-			// Scroll requests arrive in device-independent units, while RecyclerView.ScrollTo
+			// Scroll requests arrive in device-independent units, while RecyclerView.ScrollBy
 			// expects pixels.
 			int x = (int)Context.ToPixels(point.X);
 			int y = (int)Context.ToPixels(point.Y);
-			PlatformView.ScrollTo(x, y);
+			PlatformView.ScrollBy(x - PlatformView.ComputeHorizontalScrollOffset(), y - PlatformView.ComputeVerticalScrollOffset());
 		}
 	}
 }
