@@ -133,7 +133,8 @@ namespace UXDivers.Mirimex.Maps
 
 		protected override void DisconnectHandler(MapView platformView)
 		{
-			_cachedMap.MarkerClick -= NativeMap_MarkerClick;
+			if (_cachedMap != null)
+				_cachedMap.MarkerClick -= NativeMap_MarkerClick;
 			platformView.LayoutChange -= MapViewLayoutChange;
 
 			_mirimexMap.GetZoomLevel = null;			
@@ -327,7 +328,7 @@ namespace UXDivers.Mirimex.Maps
 			// Reads private fields of the base handler by name, so a change in the base class
 			// breaks this at runtime.
 			var _lastMoveToRegion = (MapSpan)GetInstanceField(typeof(Microsoft.Maui.Maps.Handlers.MapHandler),  this, "_lastMoveToRegion");
-			var _pins = (IList)GetInstanceField(typeof(Microsoft.Maui.Maps.Handlers.MapHandler), this, "_pins");
+			var _elements = (IList)GetInstanceField(typeof(Microsoft.Maui.Maps.Handlers.MapHandler), this, "_elements");
 
 			// Initialize only once
 			if (_init && _lastMoveToRegion != null)
@@ -342,11 +343,11 @@ namespace UXDivers.Mirimex.Maps
 					AddPins(this._pins);
 
 				// Draw elements
-				if (_pins != null)
+				if (_elements != null)
 				{
-					GetType()
+					typeof(Microsoft.Maui.Maps.Handlers.MapHandler)
 						.GetMethod("AddMapElements", BindingFlags.Instance | BindingFlags.NonPublic)
-						.Invoke(this, new object[] { _pins });
+						.Invoke(this, new object[] { _elements });
 				}
 
 				_init = false;
@@ -484,12 +485,12 @@ namespace UXDivers.Mirimex.Maps
 			}
 
 			/// <summary>
-			/// Forwards to GetInfoContents, which always returns null, so the default info window
-			/// is shown.
+			/// Forwards to the handler's GetInfoWindow; without a template it returns null, so the
+			/// default info window is shown.
 			/// </summary>
 			public View GetInfoWindow(Marker marker)
 			{
-				return _handler?.GetInfoContents(marker);
+				return _handler?.GetInfoWindow(marker);
 			}
 		}
 	}
