@@ -13,6 +13,11 @@ internal class ViewToImageService
     {
         // Measuring with unbounded constraints yields the content's natural size; a zero or
         // negative dimension falls back to the default, for example 0 x 40 becomes 100 x 40.
+        if (view.Handler is null)
+        {
+            view.ToPlatform(Application.Current.MainPage.Handler.MauiContext);
+        }
+
         var size = view.Measure(double.PositiveInfinity, double.PositiveInfinity);
         var measuredSize = new Size(size.Request.Width, size.Request.Height);
         if (measuredSize.Height <= 0)
