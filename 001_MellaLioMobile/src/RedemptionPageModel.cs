@@ -37,8 +37,13 @@ namespace MellaLio.Mobile
             LinkCommand = new Command(
                 async () =>
                 {
-                    // new Uri throws for a null, relative or malformed RewardLink.
-                    await Browser.OpenAsync(new Uri(RedemptionItem.RewardLink));
+                    // A null, relative or malformed RewardLink is not opened.
+                    if (!Uri.TryCreate(RedemptionItem.RewardLink, UriKind.Absolute, out var uri))
+                    {
+                        return;
+                    }
+
+                    await Browser.OpenAsync(uri);
                 });
 
             CancelCommand = new Command(
