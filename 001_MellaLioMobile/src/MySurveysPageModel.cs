@@ -56,7 +56,7 @@ public class MySurveysPageModel : BasePageModel
     
     
     /// <summary>
-    /// Null or empty input leaves Surveys unchanged and only sets ShowDefault. Otherwise items are
+    /// Null or empty input leaves Surveys unchanged and shows only the default view. Otherwise items are
     /// ordered by StatusDisplay. Within the same StatusDisplay, the greatest IsValidTo comes first.
     /// </summary>
     private void DisplaySurveys(List<SurveyInvitationView> invitations = null)
@@ -65,9 +65,13 @@ public class MySurveysPageModel : BasePageModel
         {
             Surveys = new ObservableCollection<SurveyInvitationView>(invitations.OrderBy(x => x.StatusDisplay).ThenByDescending(x => x.IsValidTo));
             ShowSurveys = true;
+            ShowDefault = false;
         }
         else
+        {
+            ShowSurveys = false;
             ShowDefault = true;
+        }
     }
 
     #region Load Data
