@@ -1263,6 +1263,10 @@ namespace MellaLio.Mobile
         /// </summary>
         public override void ViewIsDisappearing()
         {
+            if (_scanner != null)
+            {
+                UserDialogs.Instance.HideHud();
+            }
             _scanner?.Dispose();
             _scanner = null;
 
