@@ -62,6 +62,9 @@ public class HomeJobsTests
         phone.Input("type ID 400001");
         Assert.Contains("Sofia Lopez", phone.Input("tap Register"));
         Assert.Contains("[opens] https://play.google.com/store/apps/", phone.Input("tap Please update this app"));
+
+        // Versions compare segment by segment, whatever their lengths.
+        Assert.True(MellaLio.Mobile.Helpers.AppVersionHelpers.NeedAppUpgrade("1.1", "1.0.0"));
     }
 
     [Fact]
@@ -91,6 +94,19 @@ public class HomeJobsTests
         all = phone.Input("tap ↻");
         Assert.Equal(4, all.Split('\n').Count(l => l.StartsWith("- ")));
         Assert.DoesNotContain("popup", all);
+    }
+
+    [Fact]
+    public void AllNotifications_AfterAnEmptyStart_ARefreshShowsTheListAlone()
+    {
+        using var phone = new Harness();
+        phone.SignIn("cara.nguyen@mlhs.example");
+        phone.Input("tap Notifications");
+        Assert.Contains("No notifications", phone.Input("tap ViewAll"));
+        Staff(phone, "/stub/notifications", """{"Number":"100812","Title":"Bus 12 is late","Message":"Bus 12 arrives 20 minutes late."}""");
+        var all = phone.Input("tap ↻");
+        Assert.Contains("- Bus 12 is late", all);
+        Assert.DoesNotContain("No notifications", all);
     }
 
     [Fact]
