@@ -8,7 +8,7 @@ using MellaLio.Mobile.Services;
 
 namespace MellaLio.Mobile.Tests;
 
-/// <summary>The Check In tab: beacon and location search, codes, QR codes, the history (issue 12).</summary>
+/// <summary>The Check In tab: beacon and location search, codes, QR codes, the history.</summary>
 [Collection("Device")]
 public class CheckInJobsTests
 {

@@ -4,7 +4,7 @@ using System.Text.Json.Nodes;
 
 namespace MellaLio.Mobile.Tests;
 
-/// <summary>Hall passes: request from the list, the live timer, close, scan a location's QR code (issue 17).</summary>
+/// <summary>Hall passes: request from the list, the live timer, close, scan a location's QR code.</summary>
 [Collection("Device")]
 public class HallPassJobsTests
 {

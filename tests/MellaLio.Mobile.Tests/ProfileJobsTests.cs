@@ -1,6 +1,6 @@
 namespace MellaLio.Mobile.Tests;
 
-/// <summary>The My ID tab, the profile and its personal records, surveys and polls (issue 11).
+/// <summary>The My ID tab, the profile and its personal records, surveys and polls.
 /// Each test leaves Home once: a page model on Home that reappears loads its data again.</summary>
 [Collection("Device")]
 public class ProfileJobsTests
