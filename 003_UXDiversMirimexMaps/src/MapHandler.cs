@@ -95,11 +95,11 @@ namespace UXDivers.Mirimex.Maps
 				infoFramePanel.LayoutParameters = new Android.Views.ViewGroup.LayoutParams((int)(content.Width * infoFramePanel.Resources.DisplayMetrics.Density), (int)(content.Height * infoFramePanel.Resources.DisplayMetrics.Density));
 				infoFramePanel.AddView(infoFrame);
 
-				var infotContent = new Android.Widget.LinearLayout(Application.Context);
-				infotContent.LayoutParameters = new Android.Views.ViewGroup.LayoutParams((int)(content.Width * infotContent.Resources.DisplayMetrics.Density), (int)(content.Height * infotContent.Resources.DisplayMetrics.Density));
-				infotContent.AddView(infoFramePanel);
+				var infoContent = new Android.Widget.LinearLayout(Application.Context);
+				infoContent.LayoutParameters = new Android.Views.ViewGroup.LayoutParams((int)(content.Width * infoContent.Resources.DisplayMetrics.Density), (int)(content.Height * infoContent.Resources.DisplayMetrics.Density));
+				infoContent.AddView(infoFramePanel);
 
-				return infotContent;
+				return infoContent;
 			}
 
 			return null;
@@ -327,15 +327,15 @@ namespace UXDivers.Mirimex.Maps
 
 			// Reads private fields of the base handler by name, so a change in the base class
 			// breaks this at runtime.
-			var _lastMoveToRegion = (MapSpan)GetInstanceField(typeof(Microsoft.Maui.Maps.Handlers.MapHandler),  this, "_lastMoveToRegion");
-			var _elements = (IList)GetInstanceField(typeof(Microsoft.Maui.Maps.Handlers.MapHandler), this, "_elements");
+			var lastMoveToRegion = (MapSpan)GetInstanceField(typeof(Microsoft.Maui.Maps.Handlers.MapHandler),  this, "_lastMoveToRegion");
+			var elements = (IList)GetInstanceField(typeof(Microsoft.Maui.Maps.Handlers.MapHandler), this, "_elements");
 
 			// Initialize only once
-			if (_init && _lastMoveToRegion != null)
+			if (_init && lastMoveToRegion != null)
 			{
 				typeof(Microsoft.Maui.Maps.Handlers.MapHandler)
 					.GetMethod("MoveToRegion", BindingFlags.Instance | BindingFlags.NonPublic)
-					.Invoke(this, new object[] { _lastMoveToRegion, false });
+					.Invoke(this, new object[] { lastMoveToRegion, false });
 
 				// Pins sent to AddPins before the map or context existed are stored in _pins and
 				// added here.
@@ -343,11 +343,11 @@ namespace UXDivers.Mirimex.Maps
 					AddPins(this._pins);
 
 				// Draw elements
-				if (_elements != null)
+				if (elements != null)
 				{
 					typeof(Microsoft.Maui.Maps.Handlers.MapHandler)
 						.GetMethod("AddMapElements", BindingFlags.Instance | BindingFlags.NonPublic)
-						.Invoke(this, new object[] { _elements });
+						.Invoke(this, new object[] { elements });
 				}
 
 				_init = false;

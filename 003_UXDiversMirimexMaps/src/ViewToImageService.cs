@@ -9,7 +9,7 @@ namespace UXDivers.Mirimex.Maps;
 
 internal class ViewToImageService
 {
-    public Image Parse(View view, double deafultWidth = 100, double defaultHeight = 100)
+    public Image Parse(View view, double defaultWidth = 100, double defaultHeight = 100)
     {
         // Measuring with unbounded constraints yields the content's natural size; a zero or
         // negative dimension falls back to the default, for example 0 x 40 becomes 100 x 40.
@@ -27,7 +27,7 @@ internal class ViewToImageService
 
         if (measuredSize.Width <= 0)
         {
-            measuredSize.Width = deafultWidth;
+            measuredSize.Width = defaultWidth;
         }
 
         var bitmap = LoadBitmapFromView(ConvertFormsToNative(view, measuredSize), measuredSize);
@@ -45,7 +45,7 @@ internal class ViewToImageService
         };
     }
 
-    public static Bitmap ConvertFormsToBitmap(View view, double deafultWidth = 100, double defaultHeight = 100)
+    public static Bitmap ConvertFormsToBitmap(View view, double defaultWidth = 100, double defaultHeight = 100)
     {
         // A view without a handler gets one created first so that Measure has a platform view to
         // work from.
@@ -63,7 +63,7 @@ internal class ViewToImageService
 
         if (measuredSize.Width <= 0)
         {
-            measuredSize.Width = deafultWidth;
+            measuredSize.Width = defaultWidth;
         }
 
         return LoadBitmapFromView(ConvertFormsToNative(view, measuredSize), measuredSize);
