@@ -22,7 +22,7 @@ public class DataPresenter : ContentView
 
 	public object Data
 	{
-		get => (object)GetValue(DataProperty);
+		get => GetValue(DataProperty);
 		set => SetValue(DataProperty, value);
 	}
 

@@ -133,7 +133,7 @@ sealed class Screen
         if (element is Layout && BindableLayout.GetItemsSource(element) != null && element is Layout { Children.Count: > 0 } bound)
         {
             foreach (var child in bound.Children.OfType<View>())
-                Item(null, (child as BindableObject).BindingContext, child);
+                Item(null, child.BindingContext, child);
             return;
         }
         foreach (var child in ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>())
