@@ -227,12 +227,12 @@ namespace MellaLio.Mobile
 
                             // The location search still runs when ranging fails, so location-based
                             // events can still be found.
-                            var locationResult1 = await GetLocationItems();
+                            var locationResult = await GetLocationItems();
 
                             // The HUD is hidden only after both lookups have finished.
                             UserDialogs.Instance.HideHud();
 
-                            await ShowFindEventsResult(locationResult1, rangingResult);
+                            await ShowFindEventsResult(locationResult, rangingResult);
                         });
                     }, () =>
                     {
@@ -751,8 +751,8 @@ namespace MellaLio.Mobile
             }
 
             // Matched by Id because the list may hold a different instance of the same entry.
-            var item2 = ItemList.FirstOrDefault(x => x.Id == item.Id);
-            if (item2.IsNull())
+            var existingItem = ItemList.FirstOrDefault(x => x.Id == item.Id);
+            if (existingItem.IsNull())
                 return;
 
             await _checkInService.CloseAvailableCheckIn(item.Id);

@@ -158,7 +158,7 @@ public class HallPassPageModel : BasePageModel
 		}
 	}
 
-	private bool _isDataLoading
+	private bool IsDataLoading
 	{
 		get => _dataLoading;
 		set
@@ -166,7 +166,7 @@ public class HallPassPageModel : BasePageModel
 			if (_dataLoading == value) return;
 			_dataLoading = value;
 
-			NotifyPropertyChanged(nameof(_isDataLoading));
+			NotifyPropertyChanged(nameof(IsDataLoading));
 		}
 	}
 

@@ -571,7 +571,7 @@ public class MyIdPageModel : BasePageModel
         // Looping is only considered when both carousels have more than one item.
         if (personBarcodeItems.Count > 1 && personQrItems.Count > 1)
         {
-            var inSilentMode = false;
+            var animationsDisabled = false;
 
 #if ANDROID
             var contentResolver = Platform.AppContext.ContentResolver;
@@ -581,10 +581,10 @@ public class MyIdPageModel : BasePageModel
             float animTransition = global::Android.Provider.Settings.Global.GetFloat(contentResolver, global::Android.Provider.Settings.Global.TransitionAnimationScale, 1.0f);
             float animWindow = global::Android.Provider.Settings.Global.GetFloat(contentResolver, global::Android.Provider.Settings.Global.WindowAnimationScale, 1.0f);
 
-            inSilentMode = animDuration == 0 && animTransition == 0 && animWindow == 0;
+            animationsDisabled = animDuration == 0 && animTransition == 0 && animWindow == 0;
 #endif
 
-            EnableCarouselLoop = !inSilentMode;
+            EnableCarouselLoop = !animationsDisabled;
         }
 
         // The collections are replaced rather than mutated, so the setters raise change

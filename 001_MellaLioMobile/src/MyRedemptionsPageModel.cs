@@ -39,11 +39,11 @@ public class MyRedemptionsPageModel : BasePageModel
             CoreMethods.PushPageModel<RedemptionPageModel>(redemption);
         });
 
-        // _refreshPoints goes to the previous page's ReverseInit. It is true only if a page pushed
+        // ShouldRefreshPoints goes to the previous page's ReverseInit. It is true only if a page pushed
         // from here returned true.
         BackButtonCommand = new Command(() =>
         {
-            CoreMethods.PopPageModel(data: _refreshPoints);
+            CoreMethods.PopPageModel(data: ShouldRefreshPoints);
         });
     }
 
@@ -110,7 +110,7 @@ public class MyRedemptionsPageModel : BasePageModel
     /// Once set to true it is never reset here, so every later back navigation asks for a points
     /// refresh.
     /// </summary>
-    private bool _refreshPoints
+    private bool ShouldRefreshPoints
     {
         get => _shouldRefreshPoints;
         set
@@ -129,7 +129,7 @@ public class MyRedemptionsPageModel : BasePageModel
         // ignored.
         if (data is bool refreshPoints && refreshPoints)
         {
-            _refreshPoints = true;
+            ShouldRefreshPoints = true;
             await LoadData();
         }
     }

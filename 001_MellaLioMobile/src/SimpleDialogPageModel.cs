@@ -25,7 +25,7 @@ namespace MellaLio.Mobile
             base.Init(initData);
         
             // Unboxing requires initData to be a boxed int; null or any other type throws here.
-            var pegaoCurso = (int) initData;
+            _ = (int) initData;
 
 
 

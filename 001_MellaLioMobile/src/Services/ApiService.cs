@@ -424,10 +424,10 @@ public class ApiService : IApiService
 		// The header is read whatever the status, so a failed call can still return a token if the
 		// server sends one. Without the header, Item stays null. Only response headers are
 		// searched here, not content headers.
-		if (response.Headers.TryGetValues("Token", out var reponseToken))
+		if (response.Headers.TryGetValues("Token", out var responseToken))
 		{
 			// If the header is repeated, only its first value is kept.
-			remoteResponse.Item = reponseToken.First();
+			remoteResponse.Item = responseToken.First();
 		}
 		return remoteResponse;
 	}

@@ -201,31 +201,31 @@ public class CheckInService : ICheckInService
 
             if (response.StatusCode.IsSuccessCode())
             {
-                RemoteDataResult<CheckInItem> StatusCoderesult = new RemoteDataResult<CheckInItem>
+                RemoteDataResult<CheckInItem> result = new RemoteDataResult<CheckInItem>
                 { Response = RemoteDataResultTypes.Success, Item = response.Item };
-                return StatusCoderesult;
+                return result;
             }
             else
             {
                 // Failure results carry an empty CheckInItem, never null, so callers can read Item
                 // without a null check.
-                RemoteDataResult<CheckInItem> StatusCoderesult = new RemoteDataResult<CheckInItem>
+                RemoteDataResult<CheckInItem> result = new RemoteDataResult<CheckInItem>
                 { Item = new CheckInItem() };
 
                 switch (response.StatusCode)
                 {
                     case System.Net.HttpStatusCode.Unauthorized:
-                        StatusCoderesult.Response = RemoteDataResultTypes.Unauthorized;
+                        result.Response = RemoteDataResultTypes.Unauthorized;
                         break;
                     case System.Net.HttpStatusCode.Gone:
-                        StatusCoderesult.Response = RemoteDataResultTypes.AppUpdateRequired;
+                        result.Response = RemoteDataResultTypes.AppUpdateRequired;
                         break;
                     default:
-                        StatusCoderesult.Response = RemoteDataResultTypes.NotFound;
+                        result.Response = RemoteDataResultTypes.NotFound;
                         break;
                 }
 
-                return StatusCoderesult;
+                return result;
             }
         }
         catch (Exception)
@@ -286,29 +286,29 @@ public class CheckInService : ICheckInService
 
             if (response.StatusCode.IsSuccessCode())
             {
-                RemoteDataResult<CheckInItem> StatusCoderesult = new RemoteDataResult<CheckInItem>
+                RemoteDataResult<CheckInItem> result = new RemoteDataResult<CheckInItem>
                 { Response = RemoteDataResultTypes.Success, Items = response.Items };
-                return StatusCoderesult;
+                return result;
             }
             else
             {
-                RemoteDataResult<CheckInItem> StatusCoderesult = new RemoteDataResult<CheckInItem>
+                RemoteDataResult<CheckInItem> result = new RemoteDataResult<CheckInItem>
                 { Items = new List<CheckInItem>() };
 
                 switch (response.StatusCode)
                 {
                     case System.Net.HttpStatusCode.Unauthorized:
-                        StatusCoderesult.Response = RemoteDataResultTypes.Unauthorized;
+                        result.Response = RemoteDataResultTypes.Unauthorized;
                         break;
                     case System.Net.HttpStatusCode.Gone:
-                        StatusCoderesult.Response = RemoteDataResultTypes.AppUpdateRequired;
+                        result.Response = RemoteDataResultTypes.AppUpdateRequired;
                         break;
                     default:
-                        StatusCoderesult.Response = RemoteDataResultTypes.NotFound;
+                        result.Response = RemoteDataResultTypes.NotFound;
                         break;
                 }
 
-                return StatusCoderesult;
+                return result;
             }
         }
         catch (Exception)
@@ -330,29 +330,29 @@ public class CheckInService : ICheckInService
 
             if (response.StatusCode.IsSuccessCode())
             {
-                RemoteDataResult<CheckInItem> StatusCoderesult = new RemoteDataResult<CheckInItem>
+                RemoteDataResult<CheckInItem> result = new RemoteDataResult<CheckInItem>
                 { Response = RemoteDataResultTypes.Success, Item = response.Item };
-                return StatusCoderesult;
+                return result;
             }
             else
             {
-                RemoteDataResult<CheckInItem> StatusCoderesult = new RemoteDataResult<CheckInItem>
+                RemoteDataResult<CheckInItem> result = new RemoteDataResult<CheckInItem>
                 { Item = new CheckInItem() };
 
                 switch (response.StatusCode)
                 {
                     case System.Net.HttpStatusCode.Unauthorized:
-                        StatusCoderesult.Response = RemoteDataResultTypes.Unauthorized;
+                        result.Response = RemoteDataResultTypes.Unauthorized;
                         break;
                     case System.Net.HttpStatusCode.Gone:
-                        StatusCoderesult.Response = RemoteDataResultTypes.AppUpdateRequired;
+                        result.Response = RemoteDataResultTypes.AppUpdateRequired;
                         break;
                     default:
-                        StatusCoderesult.Response = RemoteDataResultTypes.NotFound;
+                        result.Response = RemoteDataResultTypes.NotFound;
                         break;
                 }
 
-                return StatusCoderesult;
+                return result;
             }
         }
         catch (Exception)
@@ -373,29 +373,29 @@ public class CheckInService : ICheckInService
 
             if (response.StatusCode.IsSuccessCode())
             {
-                RemoteDataResult<CheckInItem> StatusCoderesult = new RemoteDataResult<CheckInItem>
+                RemoteDataResult<CheckInItem> result = new RemoteDataResult<CheckInItem>
                 { Response = RemoteDataResultTypes.Success, Item = response.Item };
-                return StatusCoderesult;
+                return result;
             }
             else
             {
-                RemoteDataResult<CheckInItem> StatusCoderesult = new RemoteDataResult<CheckInItem>
+                RemoteDataResult<CheckInItem> result = new RemoteDataResult<CheckInItem>
                 { Item = new CheckInItem() };
 
                 switch (response.StatusCode)
                 {
                     case System.Net.HttpStatusCode.Unauthorized:
-                        StatusCoderesult.Response = RemoteDataResultTypes.Unauthorized;
+                        result.Response = RemoteDataResultTypes.Unauthorized;
                         break;
                     case System.Net.HttpStatusCode.Gone:
-                        StatusCoderesult.Response = RemoteDataResultTypes.AppUpdateRequired;
+                        result.Response = RemoteDataResultTypes.AppUpdateRequired;
                         break;
                     default:
-                        StatusCoderesult.Response = RemoteDataResultTypes.NotFound;
+                        result.Response = RemoteDataResultTypes.NotFound;
                         break;
                 }
 
-                return StatusCoderesult;
+                return result;
             }
         }
         catch (Exception)

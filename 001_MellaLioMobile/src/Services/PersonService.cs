@@ -65,8 +65,8 @@ public class PersonService : IPersonService
     /// </summary>
     public async Task<List<PersonBadgeView>> GetPersonBadgesView()
     {
-        var persons = await _dataStore.GetPersonBadges();
-        return _mapper.Map<List<PersonBadgeView>>(persons);
+        var badges = await _dataStore.GetPersonBadges();
+        return _mapper.Map<List<PersonBadgeView>>(badges);
     }
 
     /// <summary>
@@ -1683,8 +1683,8 @@ public class PersonService : IPersonService
 
                 if (response.StatusCode.IsSuccessCode())
                 {
-                    var activities = await Task.Run(() => _mapper.Map<IEnumerable<InterventionSignUpView>>(response.Items)).ConfigureAwait(false);
-                    return new RemoteDataResult<InterventionSignUpView> { Response = RemoteDataResultTypes.Success, Items = activities.ToList() };
+                    var signUps = await Task.Run(() => _mapper.Map<IEnumerable<InterventionSignUpView>>(response.Items)).ConfigureAwait(false);
+                    return new RemoteDataResult<InterventionSignUpView> { Response = RemoteDataResultTypes.Success, Items = signUps.ToList() };
                 }
                 else
                 {
@@ -1784,8 +1784,8 @@ public class PersonService : IPersonService
 
                 if (response.StatusCode.IsSuccessCode())
                 {
-                    var interventions = await Task.Run(() => _mapper.Map<IEnumerable<FlexSessionAttendeeSummaryView>>(response.Items)).ConfigureAwait(false);
-                    return new RemoteDataResult<FlexSessionAttendeeSummaryView> { Response = RemoteDataResultTypes.Success, Items = interventions.ToList() };
+                    var summaries = await Task.Run(() => _mapper.Map<IEnumerable<FlexSessionAttendeeSummaryView>>(response.Items)).ConfigureAwait(false);
+                    return new RemoteDataResult<FlexSessionAttendeeSummaryView> { Response = RemoteDataResultTypes.Success, Items = summaries.ToList() };
                 }
                 else
                 {
@@ -1827,8 +1827,8 @@ public class PersonService : IPersonService
 
                 if (response.StatusCode.IsSuccessCode())
                 {
-                    var interventions = await Task.Run(() => _mapper.Map<IEnumerable<FlexSessionAttendeeView>>(response.Items)).ConfigureAwait(false);
-                    return new RemoteDataResult<FlexSessionAttendeeView> { Response = RemoteDataResultTypes.Success, Items = interventions.ToList() };
+                    var attendees = await Task.Run(() => _mapper.Map<IEnumerable<FlexSessionAttendeeView>>(response.Items)).ConfigureAwait(false);
+                    return new RemoteDataResult<FlexSessionAttendeeView> { Response = RemoteDataResultTypes.Success, Items = attendees.ToList() };
                 }
                 else
                 {
@@ -1869,8 +1869,8 @@ public class PersonService : IPersonService
 
                 if (response.StatusCode.IsSuccessCode())
                 {
-                    var interventions = await Task.Run(() => _mapper.Map<IEnumerable<FlexSessionPersonSignUpView>>(response.Items)).ConfigureAwait(false);
-                    return new RemoteDataResult<FlexSessionPersonSignUpView> { Response = RemoteDataResultTypes.Success, Items = interventions.ToList() };
+                    var signUps = await Task.Run(() => _mapper.Map<IEnumerable<FlexSessionPersonSignUpView>>(response.Items)).ConfigureAwait(false);
+                    return new RemoteDataResult<FlexSessionPersonSignUpView> { Response = RemoteDataResultTypes.Success, Items = signUps.ToList() };
                 }
                 else
                 {
@@ -1915,8 +1915,8 @@ public class PersonService : IPersonService
 
                 if (response.StatusCode.IsSuccessCode())
                 {
-                    var interventions = await Task.Run(() => _mapper.Map<IEnumerable<FlexSessionPersonSignUpDateView>>(response.Items)).ConfigureAwait(false);
-                    return new RemoteDataResult<FlexSessionPersonSignUpDateView> { Response = RemoteDataResultTypes.Success, Items = interventions.ToList() };
+                    var signUps = await Task.Run(() => _mapper.Map<IEnumerable<FlexSessionPersonSignUpDateView>>(response.Items)).ConfigureAwait(false);
+                    return new RemoteDataResult<FlexSessionPersonSignUpDateView> { Response = RemoteDataResultTypes.Success, Items = signUps.ToList() };
                 }
                 else
                 {
@@ -1957,8 +1957,8 @@ public class PersonService : IPersonService
 
                 if (response.StatusCode.IsSuccessCode())
                 {
-                    var interventions = await Task.Run(() => _mapper.Map<FlexSessionUpcomingSignUpDateView>(response.Item)).ConfigureAwait(false);
-                    return new RemoteDataResult<FlexSessionUpcomingSignUpDateView> { Response = RemoteDataResultTypes.Success, Item = interventions };
+                    var signUpDate = await Task.Run(() => _mapper.Map<FlexSessionUpcomingSignUpDateView>(response.Item)).ConfigureAwait(false);
+                    return new RemoteDataResult<FlexSessionUpcomingSignUpDateView> { Response = RemoteDataResultTypes.Success, Item = signUpDate };
                 }
                 else
                 {
