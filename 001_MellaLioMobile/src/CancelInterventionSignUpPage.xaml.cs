@@ -9,6 +9,6 @@ using Mopups.Pages;
          this.InitializeComponent();
          // The XAML's compiled bindings expect this model type for SignUp.InterventionName,
          // Message, CancelCommand and CloseCommand.
-         this.BindingContext = (object) vm;
+         this.BindingContext = vm;
      }
  }

@@ -25,8 +25,8 @@ namespace MellaLio.Mobile
                 Width = width;
                 Height = height;
                 ArcColor = arcColor;
-                StartAngle = (int)startAngle;
-                EndAngle = (int)endAngle;
+                StartAngle = startAngle;
+                EndAngle = endAngle;
             }
             public void Draw(ICanvas canvas, RectF dirtyRect)
             {

@@ -24,7 +24,7 @@ namespace MellaLio.Mobile
 				NameScope nameScope = new NameScope();
 				// Each item gets its own name scope, so named elements resolve within that item
 				// and don't clash across rows.
-				NameScope.SetNameScope((BindableObject)flexSessionListItemTemplate, (INameScope)nameScope);
+				NameScope.SetNameScope(flexSessionListItemTemplate, nameScope);
 				return flexSessionListItemTemplate;
 			}
 		}
