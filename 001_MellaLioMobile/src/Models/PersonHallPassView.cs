@@ -69,7 +69,7 @@ public class PersonHallPassView
     /// <summary>
     /// Profile Id 1 is labelled "Added by me".
     /// </summary>
-    public bool IsSystemUser => CreatedUserProfileId == 1;
+    public bool IsSystemUser => CreatedUserProfileId == AppConstants.SystemUserProfileId;
     public DateTime StartDateLocal => StartDate.ToLocalTime();
     public string StartDateTimeLocalString => $"{StartDateLocal:g}";
     public string StartTimeLocalString => $"{StartDateLocal:t}";

@@ -104,7 +104,7 @@ public class NetworkService : INetworkService
         // int passed to onRetry is the retry number, starting at 1.
         var onRetryInner = onRetry ?? (((e, i) => Task.Factory.StartNew(() => { })));
 
-        var timeoutPolicy = Policy.TimeoutAsync(5);
+        var timeoutPolicy = Policy.TimeoutAsync(Helpers.AppConstants.DefaultTimeoutSeconds);
         var retryPolicy = Policy.Handle<Exception>().Or<TimeoutException>()
             .RetryAsync(retryCount, onRetryAsync: onRetryInner);
 
@@ -129,7 +129,7 @@ public class NetworkService : INetworkService
         // it is null, because Polly refuses a null callback.
         var onRetryInner = onRetryAsync ?? (((e, t) => Task.Factory.StartNew(() => { })));
 
-        var timeoutPolicy = Policy.TimeoutAsync(5);
+        var timeoutPolicy = Policy.TimeoutAsync(Helpers.AppConstants.DefaultTimeoutSeconds);
         var retryPolicy = Policy.Handle<Exception>().Or<TimeoutException>()
             .WaitAndRetryAsync(retryCount, sleepDurationProvider, onRetryAsync: onRetryInner);
 

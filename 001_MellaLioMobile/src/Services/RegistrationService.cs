@@ -380,7 +380,7 @@ public class RegistrationService
         }
 
         var response = await _authApiService.PostHeaderAsync<Models.Api.TokenRequest>(registration.SchoolCode, 
-                                                                                    new Uri("/api/v1/persontoken"),
+                                                                                    new Uri(AppConstants.AuthApiPersonTokenUrl),
                                                                                     tokenRequest)
                                             .ConfigureAwait(false);
         if (response.IsSuccessful)

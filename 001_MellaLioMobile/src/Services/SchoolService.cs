@@ -111,11 +111,11 @@ public class SchoolService : ISchoolService
             }
             // A fixed early date stands in for any failure, both a bad status and an exception.
             // Callers cannot tell it apart from a real server value of that date.
-            return new DateTime(2000, 1, 1);
+            return AppConstants.DefaultDate;
         }
         catch
         {
-            return new DateTime(2000, 1, 1);
+            return AppConstants.DefaultDate;
         }
     }
 
