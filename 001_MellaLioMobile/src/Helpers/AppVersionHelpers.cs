@@ -16,7 +16,7 @@ public class AppVersionHelpers
         var currentParts = currentVersion.Split('.');
         var appParts = appVersion.Split('.');
 
-        for (var i = 0; i < System.Math.Max(currentParts.Length, appParts.Length); i++)
+        for (var i = 0; i < Math.Max(currentParts.Length, appParts.Length); i++)
         {
             var currentVersionNumber = i < currentParts.Length ? Convert.ToInt32(currentParts[i]) : 0;
             var appVersionNumber = i < appParts.Length ? Convert.ToInt32(appParts[i]) : 0;
