@@ -53,25 +53,25 @@ namespace MellaLio.Mobile
 
             // Each scale reads as 1.0 when the setting is absent, so a missing setting counts as
             // enabled.
-            var floatRate = global::Android.Provider.Settings.Global.GetFloat(
+            var durationScale = global::Android.Provider.Settings.Global.GetFloat(
                 contentResolver,
                 global::Android.Provider.Settings.Global.AnimatorDurationScale,
                 1.0f);
 
-            var floatRateTransition = global::Android.Provider.Settings.Global.GetFloat(
+            var transitionScale = global::Android.Provider.Settings.Global.GetFloat(
                 contentResolver,
                 global::Android.Provider.Settings.Global.TransitionAnimationScale,
                 1.0f);
 
-            var floatRateWindow = global::Android.Provider.Settings.Global.GetFloat(
+            var windowScale = global::Android.Provider.Settings.Global.GetFloat(
                 contentResolver,
                 global::Android.Provider.Settings.Global.WindowAnimationScale,
                 1.0f);
 
             // Rotation is skipped only when all three system animation scales are zero.
-            var playServices = (floatRate != 0 || floatRateTransition != 0 || floatRateWindow != 0);
+            var animationsEnabled = (durationScale != 0 || transitionScale != 0 || windowScale != 0);
 
-            if (!playServices)
+            if (!animationsEnabled)
                 return;
 #endif
 
