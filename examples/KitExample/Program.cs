@@ -1,4 +1,4 @@
-// Example: a caller of the UI kit (002_UXDiversMirimex, 003_UXDiversMirimexMaps). It builds a small
+// Example: a caller of the UI kit (UXDivers.Mirimex, UXDivers.Mirimex.Maps). It builds a small
 // page with the kit's parts, uses each once and prints what the kit's own code produced. No device
 // exists here, so the program does the little that a MAUI platform does: a main thread (the
 // dispatcher), the app's window with a MauiContext (where animations find their animation manager and
