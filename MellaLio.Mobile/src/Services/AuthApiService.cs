@@ -90,20 +90,10 @@ namespace MellaLio.Mobile.Services
 
             // A failing status is expected to carry a JSON body whose Value field holds the
             // message.
-            ErrorValue errorObject = null;
-            try
-            {
-                errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
-                                        .ConfigureAwait(continueOnCapturedContext: false);
-            }
-            catch (JsonException)
-            {
-            }
-
             return new RemoteResponse<T>
             {
                 StatusCode = response.StatusCode,
-                ErrorMessage = errorObject?.Value
+                ErrorMessage = await ReadErrorMessage(rawResponse).ConfigureAwait(continueOnCapturedContext: false)
             };
         }
 
@@ -130,20 +120,10 @@ namespace MellaLio.Mobile.Services
                 };
             }
 
-            ErrorValue errorObject = null;
-            try
-            {
-                errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
-                                        .ConfigureAwait(continueOnCapturedContext: false);
-            }
-            catch (JsonException)
-            {
-            }
-
             return new RemoteResponse<int>
             {
                 StatusCode = response.StatusCode,
-                ErrorMessage = errorObject?.Value
+                ErrorMessage = await ReadErrorMessage(rawResponse).ConfigureAwait(continueOnCapturedContext: false)
             };
         }
 
@@ -177,20 +157,10 @@ namespace MellaLio.Mobile.Services
             rawResponse = await response.Content.ReadAsStringAsync()
                                                     .ConfigureAwait(continueOnCapturedContext: false);
 
-            ErrorValue errorObject = null;
-            try
-            {
-                errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
-                                        .ConfigureAwait(continueOnCapturedContext: false);
-            }
-            catch (JsonException)
-            {
-            }
-
             return new RemoteResponse<string>
             {
                 StatusCode = response.StatusCode,
-                ErrorMessage = errorObject?.Value
+                ErrorMessage = await ReadErrorMessage(rawResponse).ConfigureAwait(continueOnCapturedContext: false)
             };
         }
 
@@ -217,20 +187,10 @@ namespace MellaLio.Mobile.Services
                 };
             }
 
-            ErrorValue errorObject = null;
-            try
-            {
-                errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
-                                        .ConfigureAwait(continueOnCapturedContext: false);
-            }
-            catch (JsonException)
-            {
-            }
-
             return new RemoteResponse<T>
             {
                 StatusCode = response.StatusCode,
-                ErrorMessage = errorObject?.Value
+                ErrorMessage = await ReadErrorMessage(rawResponse).ConfigureAwait(continueOnCapturedContext: false)
             };
         }
 
@@ -254,21 +214,28 @@ namespace MellaLio.Mobile.Services
                 };
             }
 
-            ErrorValue errorObject = null;
-            try
-            {
-                errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
-                                        .ConfigureAwait(continueOnCapturedContext: false);
-            }
-            catch (JsonException)
-            {
-            }
-
             return new RemoteResponse<T>
             {
                 StatusCode = response.StatusCode,
-                ErrorMessage = errorObject?.Value
+                ErrorMessage = await ReadErrorMessage(rawResponse).ConfigureAwait(continueOnCapturedContext: false)
             };
+        }
+
+        /// <summary>
+        /// The Value of an error body, or null when the body is empty or not JSON.
+        /// </summary>
+        static async Task<string> ReadErrorMessage(string rawResponse)
+        {
+            try
+            {
+                var errorObject = await Task.Run(() => JsonConvert.DeserializeObject<ErrorValue>(rawResponse))
+                                        .ConfigureAwait(continueOnCapturedContext: false);
+                return errorObject?.Value;
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
         }
     }
 }
